@@ -7,10 +7,8 @@ using DG.Tweening;
 using Random = UnityEngine.Random;
 using System.Text.RegularExpressions;
 using System.Threading;
-using AssetBundles;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
-using UnityEngine.Playables;
 using UnityEngine.SceneManagement;
 
 public partial class Board : MonoBehaviour

@@ -10,7 +10,7 @@ public partial class Board : MonoBehaviour {
 
         Node pieceNode = null;
         Node oppositePieceNode = null;
-        for (int i = 0; i < 6; i++) {
+        for (int i = 1; i <= 6; i++) {
             // Find same color pieces
             for (int y = 0; y < height; y++) {
                 for (int x = 0; x < width; x++) {

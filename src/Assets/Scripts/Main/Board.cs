@@ -182,7 +182,7 @@ public partial class Board : MonoBehaviour
 
         foreach (Item n in neighbor)
         {
-            n.Destroy(false, true);
+            if (n != null) n.Destroy(false, true);
         }
     }
     private void DestoryCoconut(Item item)

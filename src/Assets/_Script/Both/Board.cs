@@ -33,7 +33,7 @@ public partial class Board : MonoBehaviour
         bool footclothSpread = false;
         List<Node> swapableItems = new List<Node>();
         swapableItems = nodes.FindAll(a => a != null && a.CanStoreItem() && a.item != null && a.item.IsCookie());
-        Item swapItem = swapableItems[Random.Range(0, swapableItems.Count)].item;
+        Item swapItem = swapableItems.Count > 0 ? swapableItems[Random.Range(0, swapableItems.Count)].item : rainbow;
 
         int color = swapItem.color;
         
@@ -622,12 +622,12 @@ public partial class Board : MonoBehaviour
 		else 
 		{
 			while (state != GameState.Ready)
-				yield break;
+				{ hintCall--; yield break; }
 
 			if(nodes.Find(a => a != null && a.item != null && (a.item.dropping || a.item.destroying)))
 			{
                 Debug.Log("Can't Regenerate Because There some item dropping");
-				yield break;
+				hintCall--; yield break;
 			}
 
 			StartCoroutine(NoMatchesRegenerateCoroutine ());

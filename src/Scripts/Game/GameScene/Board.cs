@@ -273,7 +273,7 @@ public partial class Board : MonoBehaviour
         {
             var produceCount = 0;
             var targetItems = GetListItem();
-            while (produceCount < 4)
+            for (int tries = 0; produceCount < 4 && tries < 1000; tries++)
             {
                 var nn = nodes[UnityEngine.Random.Range(0, nodes.Count)];
                 if (nn != null && nn.CanStoreItem() && !factoryProduceNodeList.Contains(nn))

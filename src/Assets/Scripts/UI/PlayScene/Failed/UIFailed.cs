@@ -53,7 +53,7 @@ public class UIFailed : MonoBehaviour
             () =>
             {
                 btnQuit.gameObject.SetActive(true);
-                btnReplay.gameObject.SetActive(true);
+                if (btnReplay != null) btnReplay.gameObject.SetActive(true);
             };
     }
 }

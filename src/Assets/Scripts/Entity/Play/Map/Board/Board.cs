@@ -9,7 +9,6 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Newtonsoft.Json;
-using UnityEngine.SocialPlatforms;
 using Object = UnityEngine.Object;
 
 public partial class Board : MonoBehaviour

@@ -1,0 +1,7 @@
+public enum UIType
+{
+    None = 0,
+    LevelInfo,
+    Store,
+    RaycastMask,
+}

@@ -1,0 +1,8 @@
+namespace UnityEngine.UI
+{
+    public enum GradientType
+    {
+        Horizontal,
+        Vertical,
+    }
+}

@@ -1,0 +1,16 @@
+public enum TargetType
+{
+    None = 0,
+    Cookie,
+    Cat,
+    Stone,
+    Oil,
+    Coconut,
+    Lock,
+    Chocolate,
+    Firefly,
+    Bomb,
+    Bear,
+    Jelly,
+    Footcloth,
+}

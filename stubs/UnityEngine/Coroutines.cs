@@ -1,0 +1,254 @@
+// Stand-in for Unity's coroutine machinery: Coroutine, YieldInstruction, WaitForSeconds, WaitForEndOfFrame, WaitUntil,
+// WaitWhile, CustomYieldInstruction, and the scheduler that EngineLoop drives.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class YieldInstruction { }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float m_Seconds;
+        public WaitForSeconds(float seconds) { m_Seconds = seconds; }
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+
+    public sealed class WaitForFixedUpdate : YieldInstruction { }
+
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current => null;
+        public bool MoveNext() => keepWaiting;
+        public virtual void Reset() { }
+    }
+
+    public class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        readonly float m_Seconds;
+        double m_Until = -1;
+        public WaitForSecondsRealtime(float time) { m_Seconds = time; }
+        public override bool keepWaiting
+        {
+            get
+            {
+                if (m_Until < 0) m_Until = Time.s_Realtime + m_Seconds;
+                if (Time.s_Realtime + 1e-6 < m_Until) return true;
+                m_Until = -1;
+                return false;
+            }
+        }
+    }
+
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        readonly Func<bool> m_Predicate;
+        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
+        public override bool keepWaiting => !m_Predicate();
+    }
+
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        readonly Func<bool> m_Predicate;
+        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
+        public override bool keepWaiting => m_Predicate();
+    }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal enum Wait { Frame, Seconds, EndOfFrame, Coroutine }
+
+        internal MonoBehaviour m_Owner;
+        internal IEnumerator m_Routine;      // the enumerator StartCoroutine got
+        internal string m_MethodName;        // when started by name
+        internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
+        internal bool m_Done;
+        internal Wait m_Wait;
+        internal int m_ResumeFrame;
+        internal double m_ResumeTime;
+        internal Coroutine m_WaitFor;
+        internal List<Coroutine> m_Waiters;
+
+        internal Coroutine() { }
+    }
+
+    internal static class CoroutineRunner
+    {
+        internal static readonly List<Coroutine> s_All = new List<Coroutine>();
+        internal static bool s_InEndOfFrame;
+
+        internal static void Reset()
+        {
+            foreach (var c in s_All) c.m_Done = true;
+            s_All.Clear();
+            s_InEndOfFrame = false;
+        }
+
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+        {
+            if (routine == null) return null;
+            if (owner == null || !owner.gameObject.IsLiveActive)
+            {
+                Debug.EngineError($"Coroutine couldn't be started because the the game object '{(owner == null ? "null" : owner.name)}' is inactive!");
+                return null;
+            }
+            var c = new Coroutine { m_Owner = owner, m_Routine = routine, m_MethodName = methodName };
+            c.m_Stack.Push(routine);
+            s_All.Add(c);
+            Advance(c);
+            return c;
+        }
+
+        /// <summary>Runs the coroutine until its next yield (or its end).</summary>
+        internal static void Advance(Coroutine c)
+        {
+            while (!c.m_Done)
+            {
+                if (c.m_Stack.Count == 0) { Finish(c); return; }
+                var top = c.m_Stack.Peek();
+                bool moved;
+                try
+                {
+                    moved = top.MoveNext();
+                }
+                catch (Exception e)
+                {
+                    Debug.ReportException(e, $"coroutine of {c.m_Owner.GetType().Name} on '{c.m_Owner.gameObject?.name}'");
+                    Finish(c);
+                    return;
+                }
+                if (c.m_Done) return;
+                if (!moved) { c.m_Stack.Pop(); continue; }
+                object y = top.Current;
+                switch (y)
+                {
+                    case null:
+                        NextFrame(c);
+                        return;
+                    case WaitForSeconds w:
+                        c.m_Wait = Coroutine.Wait.Seconds;
+                        c.m_ResumeTime = Time.s_Time + w.m_Seconds;
+                        c.m_ResumeFrame = Time.s_FrameCount + 1;
+                        return;
+                    case WaitForEndOfFrame _:
+                        c.m_Wait = Coroutine.Wait.EndOfFrame;
+                        c.m_ResumeFrame = s_InEndOfFrame ? Time.s_FrameCount + 1 : Time.s_FrameCount;
+                        return;
+                    case Coroutine other:
+                        if (other.m_Done || other == c) { NextFrame(c); return; }
+                        c.m_Wait = Coroutine.Wait.Coroutine;
+                        c.m_WaitFor = other;
+                        (other.m_Waiters ??= new List<Coroutine>()).Add(c);
+                        return;
+                    case IEnumerator nested:
+                        c.m_Stack.Push(nested);
+                        continue;
+                    default:
+                        NextFrame(c);
+                        return;
+                }
+            }
+        }
+
+        static void NextFrame(Coroutine c)
+        {
+            c.m_Wait = Coroutine.Wait.Frame;
+            c.m_ResumeFrame = Time.s_FrameCount + 1;
+        }
+
+        static void Finish(Coroutine c)
+        {
+            if (c.m_Done) return;
+            c.m_Done = true;
+            var waiters = c.m_Waiters;
+            c.m_Waiters = null;
+            if (waiters == null) return;
+            foreach (var w in waiters)
+            {
+                if (w.m_Done || w.m_WaitFor != c) continue;
+                w.m_WaitFor = null;
+                if (Alive(w)) Advance(w);
+                else Kill(w);
+            }
+        }
+
+        /// <summary>Stopped from outside: whoever waits on it goes on next frame.</summary>
+        static void Kill(Coroutine c)
+        {
+            if (c.m_Done) return;
+            c.m_Done = true;
+            var waiters = c.m_Waiters;
+            c.m_Waiters = null;
+            if (waiters == null) return;
+            foreach (var w in waiters)
+                if (!w.m_Done && w.m_WaitFor == c) { w.m_WaitFor = null; NextFrame(w); }
+        }
+
+        static bool Alive(Coroutine c) => !c.m_Owner.m_Destroyed && c.m_Owner.gameObject.IsLiveActive;
+
+        static bool Ready(Coroutine c)
+        {
+            switch (c.m_Wait)
+            {
+                case Coroutine.Wait.Frame: return Time.s_FrameCount >= c.m_ResumeFrame;
+                case Coroutine.Wait.Seconds: return Time.s_FrameCount >= c.m_ResumeFrame && Time.s_Time + 1e-5 >= c.m_ResumeTime;
+                default: return false;
+            }
+        }
+
+        /// <summary>The frame's coroutine phase (after Update).</summary>
+        internal static void RunFrame()
+        {
+            foreach (var c in s_All.ToArray())
+            {
+                if (c.m_Done) continue;
+                if (!Alive(c)) { Kill(c); continue; }
+                if (Ready(c)) Advance(c);
+            }
+            s_All.RemoveAll(c => c.m_Done);
+        }
+
+        /// <summary>WaitForEndOfFrame resumes here (after LateTick, before destruction).</summary>
+        internal static void RunEndOfFrame()
+        {
+            s_InEndOfFrame = true;
+            try
+            {
+                foreach (var c in s_All.ToArray())
+                {
+                    if (c.m_Done || c.m_Wait != Coroutine.Wait.EndOfFrame) continue;
+                    if (!Alive(c)) { Kill(c); continue; }
+                    if (Time.s_FrameCount >= c.m_ResumeFrame) Advance(c);
+                }
+            }
+            finally { s_InEndOfFrame = false; }
+            s_All.RemoveAll(c => c.m_Done);
+        }
+
+        internal static void Stop(MonoBehaviour owner, Coroutine routine)
+        {
+            if (routine != null && routine.m_Owner == owner) Kill(routine);
+        }
+
+        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
+        {
+            foreach (var c in s_All)
+                if (c.m_Owner == owner && !c.m_Done && c.m_Routine == routine) Kill(c);
+        }
+
+        internal static void Stop(MonoBehaviour owner, string methodName)
+        {
+            foreach (var c in s_All)
+                if (c.m_Owner == owner && !c.m_Done && c.m_MethodName == methodName) Kill(c);
+        }
+
+        internal static void StopAll(MonoBehaviour owner)
+        {
+            foreach (var c in s_All)
+                if (c.m_Owner == owner && !c.m_Done) Kill(c);
+        }
+    }
+}

@@ -1,0 +1,116 @@
+// Stand-in for UnityEngine.Events: UnityAction delegates and UnityEvent with runtime listeners and
+// "persistent" calls (the ones a layout wires, re-pointed by Instantiate like Unity's serialized listeners).
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
+
+    public abstract class UnityEventBase
+    {
+        internal sealed class PersistentCall
+        {
+            public Object target;     // the component whose method is called
+            public string methodName;
+            public object argument;   // optional argument: an Object (GameObject by default) or a plain value
+            public bool hasArgument;
+        }
+
+        internal List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
+        internal void AddPersistentCall(Object target, string methodName, bool hasArgument, object argument)
+        {
+            m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName, hasArgument = hasArgument, argument = argument });
+        }
+
+        public int GetPersistentEventCount() => m_PersistentCalls.Count;
+        public string GetPersistentMethodName(int index) => m_PersistentCalls[index].methodName;
+        public Object GetPersistentTarget(int index) => m_PersistentCalls[index].target;
+
+        protected void InvokePersistent()
+        {
+            foreach (var call in m_PersistentCalls.ToArray())
+            {
+                if (call.target == null) continue;
+                var m = FindMethod(call.target.GetType(), call.methodName, call.hasArgument ? 1 : 0);
+                if (m == null)
+                {
+                    Debug.EngineError($"UnityEvent: no method {call.methodName} on {call.target.GetType().Name}");
+                    continue;
+                }
+                object[] args = null;
+                if (call.hasArgument)
+                {
+                    object a = call.argument;
+                    var pt = m.GetParameters()[0].ParameterType;
+                    if (a is GameObject go && typeof(Component).IsAssignableFrom(pt)) a = go.GetComponent(pt);
+                    else if (a is Component c && pt == typeof(GameObject)) a = c.gameObject;
+                    if (a is Object ua && ua == null) a = null;
+                    else if (a != null && !pt.IsInstanceOfType(a) && a is IConvertible) a = Convert.ChangeType(a, pt, System.Globalization.CultureInfo.InvariantCulture);
+                    args = new[] { a };
+                }
+                try { m.Invoke(call.target, args); }
+                catch (TargetInvocationException e) when (e.InnerException != null) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+            }
+        }
+
+        internal static MethodInfo FindMethod(Type type, string name, int argCount)
+        {
+            for (var t = type; t != null && t != typeof(object); t = t.BaseType)
+                foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (m.Name == name && m.GetParameters().Length == argCount) return m;
+            return null;
+        }
+    }
+
+    public class UnityEvent : UnityEventBase
+    {
+        readonly List<UnityAction> m_Calls = new List<UnityAction>();
+
+        public void AddListener(UnityAction call) { if (call != null) m_Calls.Add(call); }
+        public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
+        /// <summary>Removes the runtime listeners (AddListener) only, as Unity does; layout-wired calls stay.</summary>
+        public void RemoveAllListeners() { m_Calls.Clear(); }
+
+        public void Invoke()
+        {
+            InvokePersistent();
+            foreach (var c in m_Calls.ToArray()) c();
+        }
+    }
+
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        readonly List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
+
+        public void AddListener(UnityAction<T0> call) { if (call != null) m_Calls.Add(call); }
+        public void RemoveListener(UnityAction<T0> call) { m_Calls.Remove(call); }
+        public void RemoveAllListeners() { m_Calls.Clear(); }
+
+        public void Invoke(T0 arg0)
+        {
+            InvokePersistent();
+            foreach (var c in m_Calls.ToArray()) c(arg0);
+        }
+    }
+
+    public class UnityEvent<T0, T1> : UnityEventBase
+    {
+        readonly List<UnityAction<T0, T1>> m_Calls = new List<UnityAction<T0, T1>>();
+
+        public void AddListener(UnityAction<T0, T1> call) { if (call != null) m_Calls.Add(call); }
+        public void RemoveListener(UnityAction<T0, T1> call) { m_Calls.Remove(call); }
+        public void RemoveAllListeners() { m_Calls.Clear(); }
+
+        public void Invoke(T0 arg0, T1 arg1)
+        {
+            InvokePersistent();
+            foreach (var c in m_Calls.ToArray()) c(arg0, arg1);
+        }
+    }
+}
