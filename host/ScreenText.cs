@@ -102,20 +102,20 @@ public static class ScreenText
             sb.AppendLine(Legend);
             legendShown = true;
         }
-        sb.Append("    ");
+        var line = new StringBuilder("    ");
         for (int j = 0; j < cols; j++)
         {
-            sb.Append(' ').Append(j.ToString().PadRight(width));
+            line.Append(' ').Append(j.ToString().PadRight(width));
         }
-        sb.AppendLine();
+        sb.AppendLine(line.ToString().TrimEnd());
         for (int i = 0; i < rows; i++)
         {
-            sb.Append(i.ToString().PadLeft(3)).Append(' ');
+            line.Clear().Append(i.ToString().PadLeft(3)).Append(' ');
             for (int j = 0; j < cols; j++)
             {
-                sb.Append(' ').Append(cells[i, j].PadRight(width));
+                line.Append(' ').Append(cells[i, j].PadRight(width));
             }
-            sb.AppendLine();
+            sb.AppendLine(line.ToString().TrimEnd());
         }
 
         sb.AppendLine(board.timeMode ? "time left: " + board.TimeLeft + " s" : "moves left: " + board.MoveLeft);

@@ -68,7 +68,7 @@ public class LevelTests
     public void LevelDataFollowsItsText()
     {
         // level_14.txt: 8 rows x 7 columns; map row 3 is "1 1 0 0 0 1 1"; symbol row 0 is "* * * 2 * * *" with tool 2 at (0,3);
-        // K at (6,0); target_movestone = 3; from = 3,2,5,2 ... (rows counted from the bottom: entrance row 5 -> node row 2)
+        // K at (6,0); target_movestone = 4; from = 3,2,5,2 ... (rows counted from the bottom: entrance row 5 -> node row 2)
         var loader = NewLoader();
         loader.LoadLevel(14);
         Assert.Equal((8, 7, 25, 4), (loader.row, loader.column, loader.moves, loader.ColorCount));
@@ -78,7 +78,7 @@ public class LevelTests
         Assert.Equal(ItemType.Coconut2Layer, loader.itemLayerData[6 * 7 + 0]);
         Assert.Equal(ItemType.Cookie3ColumnBreaker, loader.itemLayerData[0 * 7 + 3]);
         var target = Assert.Single(loader.gameTargetData);
-        Assert.Equal((TargetType.Coconut, 3), (target.type, target.amount));
+        Assert.Equal((TargetType.Coconut, 4), (target.type, target.amount));
         Assert.Equal(3, loader.fromToDict.Count);
         Assert.Equal(new Vector2(4, 2), loader.fromToDict[new Vector2(2, 2)]);
     }

@@ -71,6 +71,8 @@ namespace DG.Tweening
         internal bool IsTargetDestroyed()
         {
             UnityEngine.Object unityTarget = target as UnityEngine.Object;
+            if (this is Tweener && ReferenceEquals(target, null))
+                return true;   // a shortcut on a missing object: DOTween only warns and drops the tween
             return !ReferenceEquals(unityTarget, null) && unityTarget == null;
         }
 

@@ -381,7 +381,7 @@ namespace UnityEngine
             {
                 if (e.cancelled) continue;
                 if (e.owner.m_Destroyed) { e.cancelled = true; continue; }
-                if (Time.s_Time + 1e-5 < e.due || !e.owner.m_GameObject.IsLiveActive) continue;   // waits while inactive
+                if (Time.s_Time + 1e-5 < e.due) continue;   // as in Unity, an Invoke fires on an inactive object too
                 if (e.rate > 0f) e.due += e.rate;
                 else e.cancelled = true;
                 var m = FindMethod(e.owner.GetType(), e.method, 0);

@@ -1064,6 +1064,15 @@ public class Item : MonoBehaviour
         }
         PlayDestroyEffect(position);
         Fire(myNode);
+        if (IsChocolate() && myNode != null)
+        {
+            // 巧克力下面藏着的物体（关卡的隐藏层，或巧克力蔓延时盖住的物体）露出来
+            ItemType hidden = TakeHiddenType(myNode);
+            if (hidden != ItemType.None)
+            {
+                next = hidden;
+            }
+        }
 
         if (next != ItemType.None)
         {
@@ -1285,6 +1294,23 @@ public class Item : MonoBehaviour
             return true;
         }
         return false;
+    }
+
+    private static ItemType TakeHiddenType(Node n)
+    {
+        var loader = LevelLoader.Instance;
+        int order = n.OrderOnBoard();
+        if (loader == null || loader.hideConfigItemLayerData == null || order < 0 || order >= loader.hideConfigItemLayerData.Count)
+        {
+            return ItemType.None;
+        }
+        ItemType hidden = loader.hideConfigItemLayerData[order];
+        loader.hideConfigItemLayerData[order] = ItemType.None;
+        if (hidden == ItemType.Chocolate || (hidden >= ItemType.Chocolate1Layer && hidden <= ItemType.Chocolate6Layer))
+        {
+            return ItemType.None;
+        }
+        return hidden;
     }
 
     private bool CakeComplete()

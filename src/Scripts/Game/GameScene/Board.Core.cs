@@ -148,7 +148,7 @@ public partial class Board : MonoBehaviour
     public Vector2 bearScale = new Vector2(0.5f, 0.5f);
     public Vector3 fMagicHammerPosOffset = new Vector3(0.5f, 0.5f, 0f);
     public float swapTime = 0.2f;
-    public float missionCheckInterval = 0.5f;
+    public float missionCheckInterval = 0.2f;
     #endregion
 
     #region UI
@@ -182,7 +182,7 @@ public partial class Board : MonoBehaviour
 
     void Start()
     {
-        GenerateBoard();
+        Debug.unityLogger.logEnabled = true; GenerateBoard();
         InitProperties();
         GenerateNoMatches();
         PlaceGameBeforeItems();
@@ -345,15 +345,21 @@ public partial class Board : MonoBehaviour
         }
     }
 
+    // the win and the out-of-moves checks; a win may be found while a cascade runs (the collect code keeps
+    // calling FindMatches once the targets are done), the out-of-moves only on a settled board
     void UpdateMissionCheck()
     {
+        if (state == GameState.BonusTime || state == GameState.GameWin)
+        {
+            CancelInvoke("FindMatches");
+        }
         checkMissionResultTimer += Time.deltaTime;
         if (checkMissionResultTimer < missionCheckInterval)
         {
             return;
         }
         checkMissionResultTimer = 0;
-        if (Idle())
+        if (state == GameState.WaitUserSwap && !inSwap && !inMagic && (MoveLeft > 0 || !swapLock))
         {
             MissionResultCheck();
         }
@@ -426,6 +432,7 @@ public partial class Board : MonoBehaviour
         Vector3 point = cam.ScreenToWorldPoint(Input.mousePosition);
         if (Input.GetMouseButtonDown(0))
         {
+            System.Console.Error.WriteLine("DBG down state=" + state + " swapLock=" + swapLock + " inSwap=" + inSwap + " inMagic=" + inMagic + " rb=" + inRainbowDestroy + " be=" + inBreakerEffect + " bc=" + inBigCross + " help=" + helpPending + " panel=" + PanelUp() + " node=" + NodeAtPosition(point) + " pt=" + point);
             pressNode = null;
             pressUsed = false;
             if (CanTakeInput())
@@ -541,13 +548,16 @@ public partial class Board : MonoBehaviour
         idleTime = 0;
         AudioManager.Instance.PlaySoundSwitch();
 
+        System.Console.Error.WriteLine("DBG swap start");
         yield return StartCoroutine(MoveSwapPair(item1, item2));
+        System.Console.Error.WriteLine("DBG moved");
 
         if (!SwapResolves(item1, item2))
         {
             // no match: back again, at no cost
             AudioManager.Instance.PlaySoundNoSwap();
             yield return StartCoroutine(MoveSwapPair(item1, item2));
+            System.Console.Error.WriteLine("DBG back");
             ShakeItemPosition(item1);
             swapLock = false;
             inSwap = false;
