@@ -463,7 +463,6 @@ public partial class Board : MonoBehaviour
                         state = GameState.GameFailed;
                         yield return Yielders.GetWaitForSeconds(.5f);
                         swapLock = false;
-                        outofmoveUI.Show();
                         outofmoveUI.ShowNoMoreTime();
                         yield break;
                     }

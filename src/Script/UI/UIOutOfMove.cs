@@ -143,7 +143,7 @@ public class UIOutOfMove : MonoBehaviour
         {
             gameObject.SetActive(false);
             contentGo.transform.localPosition = startPosTrans.localPosition;
-            if (board.moveLeft <= 0 || board.TimeBombTimeOver)
+            if (board.moveLeft <= 0 || board.TimeBombTimeOver || (board.timeMode && board.TimeLeft <= 0))
             {
                 failedUI.Show();
             }

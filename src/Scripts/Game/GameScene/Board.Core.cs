@@ -173,6 +173,7 @@ public partial class Board : MonoBehaviour
     bool helpPending;
     bool helpShowing;
     float timerCounter;
+    GameState lastState;
     #endregion
 
     void Awake()
@@ -182,7 +183,7 @@ public partial class Board : MonoBehaviour
 
     void Start()
     {
-        Debug.unityLogger.logEnabled = true; GenerateBoard();
+        GenerateBoard();
         InitProperties();
         GenerateNoMatches();
         PlaceGameBeforeItems();
@@ -218,6 +219,12 @@ public partial class Board : MonoBehaviour
         {
             return;
         }
+        if (lastState == GameState.GameFailed && state == GameState.WaitUserSwap)
+        {
+            // moves or time bought: the failing tails (time up) may have left matchCount raised
+            matchCount = 0;
+        }
+        lastState = state;
         UpdateItemsPosition(Time.deltaTime);
         UpdateTimer();
         UpdateMissionCheck();
@@ -432,7 +439,6 @@ public partial class Board : MonoBehaviour
         Vector3 point = cam.ScreenToWorldPoint(Input.mousePosition);
         if (Input.GetMouseButtonDown(0))
         {
-            System.Console.Error.WriteLine("DBG down state=" + state + " swapLock=" + swapLock + " inSwap=" + inSwap + " inMagic=" + inMagic + " rb=" + inRainbowDestroy + " be=" + inBreakerEffect + " bc=" + inBigCross + " help=" + helpPending + " panel=" + PanelUp() + " node=" + NodeAtPosition(point) + " pt=" + point);
             pressNode = null;
             pressUsed = false;
             if (CanTakeInput())
@@ -548,16 +554,12 @@ public partial class Board : MonoBehaviour
         idleTime = 0;
         AudioManager.Instance.PlaySoundSwitch();
 
-        System.Console.Error.WriteLine("DBG swap start");
         yield return StartCoroutine(MoveSwapPair(item1, item2));
-        System.Console.Error.WriteLine("DBG moved");
-
         if (!SwapResolves(item1, item2))
         {
             // no match: back again, at no cost
             AudioManager.Instance.PlaySoundNoSwap();
             yield return StartCoroutine(MoveSwapPair(item1, item2));
-            System.Console.Error.WriteLine("DBG back");
             ShakeItemPosition(item1);
             swapLock = false;
             inSwap = false;
