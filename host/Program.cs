@@ -5,7 +5,7 @@ using System.IO;
 // Loads the Splash scene, then runs the commands of FILE (standard input without FILE).
 public static class Program
 {
-    const string Usage = "usage: Host [--save DIR] [FILE]   (commands: wait S, click PATH, swipe ROW COL up|down|left|right, tap ROW COL, key escape, seed N, show)";
+    const string Usage = "usage: Host [--save DIR] [FILE]   (commands: wait S, click PATH, swipe ROW COL up|down|left|right, tap [ROW COL], key escape, seed N, show)";
 
     public static int Main(string[] args)
     {

@@ -120,6 +120,21 @@ public static class ScreenText
 
         sb.AppendLine(board.timeMode ? "time left: " + board.TimeLeft + " s" : "moves left: " + board.MoveLeft);
 
+        // the idle hint: the items shaking with the "HintShake" animation
+        var hint = new List<string>();
+        foreach (Node node in board.nodes)
+        {
+            Animator anim = node != null && node.item != null ? node.item.GetComponent<Animator>() : null;
+            if (anim != null && anim.isPlaying && anim.lastState == "HintShake")
+            {
+                hint.Add(node.i + " " + node.j);
+            }
+        }
+        if (hint.Count > 0)
+        {
+            sb.AppendLine("hint: " + string.Join(", ", hint));
+        }
+
         LevelLoader loader = LevelLoader.Instance;
         if (loader != null && loader.gameTargetData != null)
         {

@@ -1062,6 +1062,11 @@ public class Item : MonoBehaviour
             b.DestroyNeighborOilChocolate(this);
             b.HitNeighborItems(this);
         }
+        if (myNode != null && myNode.oil != null)
+        {
+            // 油垢在物体下面：上面的物体消掉时少一层（在 DestroyOil 之后，油上的物体不再波及别的油）
+            myNode.oil.Hit(myNode);
+        }
         PlayDestroyEffect(position);
         Fire(myNode);
         if (IsChocolate() && myNode != null)
@@ -1221,16 +1226,12 @@ public class Item : MonoBehaviour
         StartCoroutine(RemoveCoroutine());
     }
 
-    // 锁、油、移动油垢先挡住一次攻击
+    // 锁、移动油垢先挡住一次攻击
     private bool HitCoat()
     {
         if (node != null && node.lockScript != null)
         {
             node.lockScript.Hit(node);
-        }
-        else if (node != null && node.oil != null)
-        {
-            node.oil.Hit(node);
         }
         else if (movableOil != null)
         {

@@ -2,7 +2,7 @@ using UnityEngine;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// 油垢（Prefabs/Items/Oil1、Oil2）：盖住格子上的物体（不能移动），打到时少一层，清掉后收集（Board.CollectOil）
+/// 油垢（Prefabs/Items/Oil1、Oil2）：垫在格子上的物体下面（物体不能移动），上面的物体消掉时少一层，清掉后收集（Board.CollectOil）
 /// </summary>
 public class Oil : MonoBehaviour
 {
