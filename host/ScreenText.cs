@@ -11,7 +11,8 @@ public static class ScreenText
         "legend: cN cookie of colour N (cNR row, cNC column, cNB bomb breaker), c? random, RB rainbow, bN fish, eN egg, "
         + "SN stone of N layers, SO stone oil, HN hard stone, CH chocolate, KN coconut, AN cat, MO monster, CKN cake part, "
         + "FN firefly box, TN timebomb, -- empty, ## no cell; "
-        + "marks: j/J jelly 1/2, L/LL lock 1/2, o/O oil 1/2, f footcloth, m moving oil, = road";
+        + "marks: j/J jelly 1/2, L/LL lock 1/2, o/O oil 1/2, f footcloth, m moving oil, = road, _ bar below, | bar to the right, "
+        + "P/p portal entrance/exit";
 
     static bool legendShown;
 
@@ -177,6 +178,22 @@ public static class ScreenText
         if (board.roads != null && board.roads.Exists(road => road != null && road.Contains(node)))
         {
             sb.Append('=');
+        }
+        if (node.bottomBar)
+        {
+            sb.Append('_');
+        }
+        if (node.rightBar)
+        {
+            sb.Append('|');
+        }
+        if (board.fromToNodeDict != null && board.fromToNodeDict.ContainsKey(node))
+        {
+            sb.Append('P');
+        }
+        if (board.fromToNodeDict != null && board.fromToNodeDict.ContainsValue(node))
+        {
+            sb.Append('p');
         }
         return sb.ToString();
     }
