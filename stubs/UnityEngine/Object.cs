@@ -92,6 +92,12 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 
+        public static T FindObjectOfType<T>(bool includeInactive) where T : Object
+        {
+            foreach (var o in EngineLoop.FindObjects(typeof(T), includeInactive)) return (T)o;
+            return null;
+        }
+
         public static Object FindObjectOfType(Type type)
         {
             foreach (var o in EngineLoop.FindObjects(type, false)) return o;

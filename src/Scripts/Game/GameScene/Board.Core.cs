@@ -159,7 +159,6 @@ public partial class Board : MonoBehaviour
     public UIOutOfMove outofmoveUI;
     public Booster boosterUI;
     public UINewbieHelp newbieHelpUI;
-    public UIPlay playUI;
     #endregion
 
     #region Input
@@ -183,6 +182,15 @@ public partial class Board : MonoBehaviour
 
     void Start()
     {
+        // the panels live on the play canvas, another root of the scene
+        targetUI = FindObjectOfType<UITarget>(true);
+        topUI = FindObjectOfType<UITop>(true);
+        winUI = FindObjectOfType<UIWin>(true);
+        tipWordUI = FindObjectOfType<UITipWord>(true);
+        outofmoveUI = FindObjectOfType<UIOutOfMove>(true);
+        boosterUI = FindObjectOfType<Booster>(true);
+        newbieHelpUI = FindObjectOfType<UINewbieHelp>(true);
+
         GenerateBoard();
         InitProperties();
         GenerateNoMatches();
@@ -240,7 +248,9 @@ public partial class Board : MonoBehaviour
 
     bool PanelUp()
     {
-        return playUI != null && playUI.IsPanelUp();
+        // a popup covers the board (the store is opened by UIManager)
+        return FindObjectOfType<UIPause>() || FindObjectOfType<UIOutOfMove>() || FindObjectOfType<UIFailed>()
+            || FindObjectOfType<UIBuyProps>() || FindObjectOfType<UIWin>() || FindObjectOfType<UIStore>();
     }
 
     #region Start
