@@ -1,4 +1,4 @@
-// Stand-in for DOTween: the static entry point (new sequences, kill and query by target or id).
+// Stand-in for DOTween: the static entry point (new sequences, kill and query by target).
 namespace DG.Tweening
 {
     public static class DOTween
@@ -8,7 +8,7 @@ namespace DG.Tweening
             return new Sequence();
         }
 
-        // True while a tween whose target or id is targetOrId runs (or waits for its delay).
+        // True while a tween whose target is targetOrId runs (or waits for its delay).
         public static bool IsTweening(object targetOrId)
         {
             foreach (Tween t in TweenManager.Active())
@@ -19,7 +19,7 @@ namespace DG.Tweening
             return false;
         }
 
-        // Kills the tweens whose target or id is targetOrId (completing them first if asked); returns how many.
+        // Kills the tweens whose target is targetOrId (completing them first if asked); returns how many.
         public static int Kill(object targetOrId, bool complete = false)
         {
             int count = 0;
@@ -38,7 +38,7 @@ namespace DG.Tweening
         {
             if (targetOrId == null)
                 return false;
-            return ReferenceEquals(t.target, targetOrId) || (t.id != null && t.id.Equals(targetOrId));
+            return ReferenceEquals(t.target, targetOrId);
         }
     }
 }

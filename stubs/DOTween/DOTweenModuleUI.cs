@@ -21,16 +21,16 @@ namespace DG.Tweening
         {
             float from = 0f;
             return new Tweener(target, duration, () => from = target.alpha,
-                (e, loop) => target.alpha = from + (endValue - from) * (e + loop));
+                e => target.alpha = from + (endValue - from) * e);
         }
 
         private static Tweener FadeGraphic(Graphic target, float endValue, float duration)
         {
             float from = 0f;
-            return new Tweener(target, duration, () => from = target.color.a, (e, loop) =>
+            return new Tweener(target, duration, () => from = target.color.a, e =>
             {
                 Color c = target.color;
-                c.a = from + (endValue - from) * (e + loop);
+                c.a = from + (endValue - from) * e;
                 target.color = c;
             });
         }

@@ -5,58 +5,33 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Unset,
         Linear,
         InSine,
         OutSine,
         InOutSine,
-        InQuad,
         OutQuad,
         InOutQuad,
-        InCubic,
-        OutCubic,
-        InOutCubic,
-        InQuart,
-        OutQuart,
-        InOutQuart,
-        InQuint,
         OutQuint,
-        InOutQuint,
         InExpo,
         OutExpo,
-        InOutExpo,
-        InCirc,
-        OutCirc,
-        InOutCirc,
-        InElastic,
-        OutElastic,
-        InOutElastic,
         InBack,
         OutBack,
-        InOutBack,
-        InBounce,
-        OutBounce,
-        InOutBounce
+        InOutBack
     }
 
     public enum LoopType
     {
         Restart,
-        Yoyo,
-        Incremental
+        Yoyo
     }
 
     public enum PathType
     {
-        Linear,
         CatmullRom
     }
 
     public enum PathMode
     {
-        Ignore,
-        Full3D,
-        TopDown2D,
-        Sidescroller2D
+        Full3D
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for DOTween: Sequence, a tween made of tweens, intervals and callbacks placed on its own time line.
+// Stand-in for DOTween: Sequence, a tween made of tweens and intervals placed on its own time line.
 // A nested tween starts (takes its start values) when the sequence first reaches it; a restarting loop puts the
 // nested tweens back to their start, last first.
 using System.Collections.Generic;
@@ -8,7 +8,6 @@ namespace DG.Tweening
     public sealed class Sequence : Tween
     {
         private readonly List<Tween> children = new List<Tween>();
-        private double lastInsertTime;
         private double lastTime;
         private int currentLoop = -1;
 
@@ -23,11 +22,6 @@ namespace DG.Tweening
             return Insert(duration, t);
         }
 
-        public Sequence Join(Tween t)
-        {
-            return Insert((float)lastInsertTime, t);
-        }
-
         public Sequence Insert(float atPosition, Tween t)
         {
             if (!CanAdd(t))
@@ -36,7 +30,6 @@ namespace DG.Tweening
             t.sequence = this;
             t.sequenceStart = atPosition;
             children.Add(t);
-            lastInsertTime = atPosition;
             duration = System.Math.Max(duration, (float)(atPosition + t.FullDuration));
             return this;
         }
@@ -44,17 +37,7 @@ namespace DG.Tweening
         public Sequence AppendInterval(float interval)
         {
             if (CanAdd(null))
-            {
-                lastInsertTime = duration;
                 duration += interval;
-            }
-            return this;
-        }
-
-        public Sequence AppendCallback(TweenCallback callback)
-        {
-            if (CanAdd(null))
-                Insert(duration, new SequenceCallback(callback));
             return this;
         }
 
@@ -137,19 +120,6 @@ namespace DG.Tweening
                     return;
             }
             lastTime = time;
-        }
-    }
-
-    // A callback placed on a sequence's time line: it fires when the sequence reaches it.
-    internal sealed class SequenceCallback : Tween
-    {
-        internal SequenceCallback(TweenCallback callback)
-        {
-            onComplete = callback;
-        }
-
-        internal override void ApplyAt(int loop, float normalizedTime)
-        {
         }
     }
 }

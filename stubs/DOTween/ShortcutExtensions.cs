@@ -13,27 +13,16 @@ namespace DG.Tweening
         {
             Vector3 from = Vector3.zero;
             return new Tweener(target, duration, () => from = target.position,
-                (e, loop) => target.position = Lerp(from, endValue, e + loop));
-        }
-
-        public static Tweener DOMoveX(this Transform target, float endValue, float duration)
-        {
-            float from = 0;
-            return new Tweener(target, duration, () => from = target.position.x, (e, loop) =>
-            {
-                Vector3 p = target.position;
-                p.x = from + (endValue - from) * (e + loop);
-                target.position = p;
-            });
+                e => target.position = Lerp(from, endValue, e));
         }
 
         public static Tweener DOMoveY(this Transform target, float endValue, float duration)
         {
             float from = 0;
-            return new Tweener(target, duration, () => from = target.position.y, (e, loop) =>
+            return new Tweener(target, duration, () => from = target.position.y, e =>
             {
                 Vector3 p = target.position;
-                p.y = from + (endValue - from) * (e + loop);
+                p.y = from + (endValue - from) * e;
                 target.position = p;
             });
         }
@@ -42,27 +31,16 @@ namespace DG.Tweening
         {
             Vector3 from = Vector3.zero;
             return new Tweener(target, duration, () => from = target.localPosition,
-                (e, loop) => target.localPosition = Lerp(from, endValue, e + loop));
-        }
-
-        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
-        {
-            float from = 0;
-            return new Tweener(target, duration, () => from = target.localPosition.x, (e, loop) =>
-            {
-                Vector3 p = target.localPosition;
-                p.x = from + (endValue - from) * (e + loop);
-                target.localPosition = p;
-            });
+                e => target.localPosition = Lerp(from, endValue, e));
         }
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
         {
             float from = 0;
-            return new Tweener(target, duration, () => from = target.localPosition.y, (e, loop) =>
+            return new Tweener(target, duration, () => from = target.localPosition.y, e =>
             {
                 Vector3 p = target.localPosition;
-                p.y = from + (endValue - from) * (e + loop);
+                p.y = from + (endValue - from) * e;
                 target.localPosition = p;
             });
         }
@@ -71,7 +49,7 @@ namespace DG.Tweening
         {
             Vector3 from = Vector3.zero;
             return new Tweener(target, duration, () => from = target.localScale,
-                (e, loop) => target.localScale = Lerp(from, endValue, e + loop));
+                e => target.localScale = Lerp(from, endValue, e));
         }
 
         public static Tweener DOScale(this Transform target, float endValue, float duration)
@@ -88,16 +66,16 @@ namespace DG.Tweening
             {
                 from = target.eulerAngles;
                 change = new Vector3(ShortAngle(from.x, endValue.x), ShortAngle(from.y, endValue.y), ShortAngle(from.z, endValue.z));
-            }, (e, loop) => target.eulerAngles = from + change * (e + loop));
+            }, e => target.eulerAngles = from + change * e);
         }
 
-        public static Tweener DOPath(this Transform target, Vector3[] path, float duration, PathType pathType = PathType.Linear)
+        public static Tweener DOPath(this Transform target, Vector3[] path, float duration, PathType pathType)
         {
             return target.DOPath(path, duration, pathType, PathMode.Full3D, 10);
         }
 
-        // Moves the position along the waypoints (starting from where the transform is) at an even speed;
-        // CatmullRom curves through them, sampled `resolution` times between two waypoints. The path mode only
+        // Moves the position along the waypoints (starting from where the transform is) at an even speed,
+        // on a CatmullRom curve through them, sampled `resolution` times between two waypoints. The path mode only
         // concerns orientation, which is not tweened here.
         public static Tweener DOPath(this Transform target, Vector3[] path, float duration, PathType pathType, PathMode pathMode, int resolution)
         {
@@ -108,14 +86,14 @@ namespace DG.Tweening
             {
                 List<Vector3> points = new List<Vector3> { target.position };
                 points.AddRange(waypoints);
-                BuildPath(points, pathType, Math.Max(1, resolution), samples, lengths);
-            }, (e, loop) => target.position = PointOnPath(samples, lengths, e), Ease.Linear);
+                BuildPath(points, Math.Max(1, resolution), samples, lengths);
+            }, e => target.position = PointOnPath(samples, lengths, e), Ease.Linear);
         }
 
         public static Tweener DOPunchPosition(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f, bool snapping = false)
         {
             Vector3 from = Vector3.zero;
-            return new Tweener(target, duration, () => from = target.localPosition, (e, loop) =>
+            return new Tweener(target, duration, () => from = target.localPosition, e =>
             {
                 Vector3 p = from + punch * Punch(e, vibrato, elasticity);
                 target.localPosition = snapping ? Snap(p) : p;
@@ -126,7 +104,7 @@ namespace DG.Tweening
         {
             Vector3 from = Vector3.zero;
             return new Tweener(target, duration, () => from = target.localScale,
-                (e, loop) => target.localScale = from + punch * Punch(e, vibrato, elasticity), Ease.Linear);
+                e => target.localScale = from + punch * Punch(e, vibrato, elasticity), Ease.Linear);
         }
 
         public static Tweener DOShakePosition(this Transform target, float duration, float strength = 1f, int vibrato = 10, float randomness = 90f, bool snapping = false, bool fadeOut = true)
@@ -138,7 +116,7 @@ namespace DG.Tweening
         {
             Vector3 from = Vector3.zero;
             Vector3[] offsets = ShakeRandom.Offsets(duration, strength, vibrato, randomness, fadeOut);
-            return new Tweener(target, duration, () => from = target.localPosition, (e, loop) =>
+            return new Tweener(target, duration, () => from = target.localPosition, e =>
             {
                 Vector3 p = from + ShakeRandom.At(offsets, e);
                 target.localPosition = snapping ? Snap(p) : p;
@@ -150,7 +128,7 @@ namespace DG.Tweening
             Vector3 from = Vector3.zero;
             Vector3[] offsets = ShakeRandom.Offsets(duration, new Vector3(strength, strength, strength), vibrato, randomness, fadeOut);
             return new Tweener(target, duration, () => from = target.localScale,
-                (e, loop) => target.localScale = from + ShakeRandom.At(offsets, e), Ease.Linear);
+                e => target.localScale = from + ShakeRandom.At(offsets, e), Ease.Linear);
         }
 
         internal static Vector3 Lerp(Vector3 from, Vector3 to, float t)
@@ -183,18 +161,13 @@ namespace DG.Tweening
             return (float)(wave * (1 - t));
         }
 
-        private static void BuildPath(List<Vector3> points, PathType pathType, int resolution, List<Vector3> samples, List<float> lengths)
+        private static void BuildPath(List<Vector3> points, int resolution, List<Vector3> samples, List<float> lengths)
         {
             samples.Clear();
             lengths.Clear();
             samples.Add(points[0]);
             for (int i = 0; i + 1 < points.Count; i++)
             {
-                if (pathType == PathType.Linear)
-                {
-                    samples.Add(points[i + 1]);
-                    continue;
-                }
                 Vector3 p0 = i > 0 ? points[i - 1] : points[i] + (points[i] - points[i + 1]);
                 Vector3 p1 = points[i];
                 Vector3 p2 = points[i + 1];

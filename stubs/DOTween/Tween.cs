@@ -11,7 +11,6 @@ namespace DG.Tweening
 
         public TweenCallback onComplete;
         public object target;
-        public object id;
 
         internal TweenCallback onStart;
         internal TweenCallback onUpdate;

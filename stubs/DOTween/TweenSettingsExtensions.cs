@@ -35,13 +35,6 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T SetId<T>(this T t, object id) where T : Tween
-        {
-            if (t != null)
-                t.id = id;
-            return t;
-        }
-
         public static T OnStart<T>(this T t, TweenCallback action) where T : Tween
         {
             if (t != null)

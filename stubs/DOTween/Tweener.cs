@@ -6,11 +6,10 @@ namespace DG.Tweening
     public class Tweener : Tween
     {
         private readonly Action startup;
-        private readonly Action<float, int> setter;
+        private readonly Action<float> setter;
 
-        // startup captures the start value; setter(easedTime, loopOffset) writes the value for an eased time
-        // (loopOffset counts the finished loops of an Incremental loop, 0 otherwise).
-        internal Tweener(object target, float duration, Action startup, Action<float, int> setter, Ease defaultEase = Ease.OutQuad)
+        // startup captures the start value; setter(easedTime) writes the value for an eased time.
+        internal Tweener(object target, float duration, Action startup, Action<float> setter, Ease defaultEase = Ease.OutQuad)
         {
             this.target = target;
             this.duration = duration;
@@ -29,7 +28,7 @@ namespace DG.Tweening
         internal override void ApplyAt(int loop, float normalizedTime)
         {
             float eased = EaseCurves.Evaluate(ease, normalizedTime);
-            setter(eased, loopType == LoopType.Incremental ? loop : 0);
+            setter(eased);
         }
     }
 }

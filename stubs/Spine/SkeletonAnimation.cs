@@ -1,5 +1,4 @@
-// Stand-in for Spine's SkeletonAnimation (Spine.Unity): a skeleton component; nothing is drawn, its animation
-// state only records which animation plays on each track.
+// Stand-in for Spine's SkeletonAnimation (Spine.Unity): a skeleton component; nothing is drawn or animated.
 namespace Spine.Unity
 {
     public class SkeletonAnimation : UnityEngine.MonoBehaviour

@@ -16,15 +16,12 @@ namespace UnityEngine.EventSystems
                 return;
 
             PointerEventData eventData = new PointerEventData(null);
-            eventData.button = PointerEventData.InputButton.Left;
-            eventData.pointerPress = go;
 
             GameObject pressed = ExecuteHierarchy<IPointerDownHandler>(go, h => h.OnPointerDown(eventData));
             if (pressed == null)
                 pressed = GetEventHandler<IPointerClickHandler>(go);
             if (pressed == null)
                 return;
-            eventData.pointerPress = pressed;
 
             Execute<IPointerUpHandler>(pressed, h => h.OnPointerUp(eventData));
 

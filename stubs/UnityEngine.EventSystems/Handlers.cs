@@ -20,18 +20,11 @@ namespace UnityEngine.EventSystems
         void OnPointerClick(PointerEventData eventData);
     }
 
-    public interface IPointerEnterHandler : IEventSystemHandler
-    {
-        void OnPointerEnter(PointerEventData eventData);
-    }
-
     public interface IPointerExitHandler : IEventSystemHandler
     {
-        void OnPointerExit(PointerEventData eventData);
     }
 
     public interface IDragHandler : IEventSystemHandler
     {
-        void OnDrag(PointerEventData eventData);
     }
 }

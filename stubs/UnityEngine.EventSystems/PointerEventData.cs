@@ -3,21 +3,8 @@ namespace UnityEngine.EventSystems
 {
     public class PointerEventData
     {
-        public enum InputButton
-        {
-            Left = 0,
-            Right = 1,
-            Middle = 2
-        }
-
         public PointerEventData(EventSystem eventSystem)
         {
         }
-
-        public Vector2 position;
-        public Vector2 pressPosition;
-        public Vector2 delta;
-        public InputButton button;
-        public GameObject pointerPress;
     }
 }

@@ -12,10 +12,7 @@ namespace UnityEngine
 
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
-        public bool playOnAwake { get; set; }
 
         /// <summary>True after Play until Stop or Pause.</summary>
         public bool isPlaying => m_Playing;
@@ -24,17 +21,9 @@ namespace UnityEngine
         public AudioClip lastOneShot { get; private set; }
 
         public void Play() { m_Playing = true; }
-        public void Play(ulong delay) { m_Playing = true; }
         public void Stop() { m_Playing = false; }
         public void Pause() { m_Playing = false; }
-        public void UnPause() { m_Playing = true; }
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
         public void PlayOneShot(AudioClip clip, float volumeScale) { lastOneShot = clip; }
-    }
-
-    public class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's colour types: Color, Color32, Gradient, GradientColorKey, GradientAlphaKey.
+// Stand-in for Unity's colour types: Color, Color32, Gradient, GradientColorKey.
 using System;
 
 namespace UnityEngine
@@ -8,19 +8,9 @@ namespace UnityEngine
         public float r, g, b, a;
 
         public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-        public Color(float r, float g, float b) : this(r, g, b, 1f) { }
 
         public static Color black => new Color(0, 0, 0, 1);
         public static Color white => new Color(1, 1, 1, 1);
-        public static Color clear => new Color(0, 0, 0, 0);
-        public static Color red => new Color(1, 0, 0, 1);
-        public static Color green => new Color(0, 1, 0, 1);
-        public static Color blue => new Color(0, 0, 1, 1);
-        public static Color yellow => new Color(1, 0.921568632f, 0.0156862754f, 1);
-        public static Color cyan => new Color(0, 1, 1, 1);
-        public static Color magenta => new Color(1, 0, 1, 1);
-        public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1);
-        public static Color grey => gray;
 
         public static Color Lerp(Color x, Color y, float t)
         {
@@ -29,13 +19,7 @@ namespace UnityEngine
         }
 
         public static Color operator +(Color x, Color y) => new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a);
-        public static Color operator -(Color x, Color y) => new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a);
         public static Color operator *(Color x, Color y) => new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a);
-        public static Color operator *(Color x, float d) => new Color(x.r * d, x.g * d, x.b * d, x.a * d);
-        public static Color operator *(float d, Color x) => x * d;
-        public static Color operator /(Color x, float d) => new Color(x.r / d, x.g / d, x.b / d, x.a / d);
-        public static bool operator ==(Color x, Color y) => x.Equals(y);
-        public static bool operator !=(Color x, Color y) => !x.Equals(y);
 
         public bool Equals(Color o) => r.Equals(o.r) && g.Equals(o.g) && b.Equals(o.b) && a.Equals(o.a);
         public override bool Equals(object o) => o is Color c && Equals(c);
@@ -67,18 +51,10 @@ namespace UnityEngine
         public GradientColorKey(Color col, float time) { color = col; this.time = time; }
     }
 
-    public struct GradientAlphaKey
-    {
-        public float alpha;
-        public float time;
-        public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; }
-    }
-
-    /// <summary>Colour ramp: linear between the keys; the alpha comes from the alpha keys (1 without any).</summary>
+    /// <summary>Colour ramp: linear between the keys; the alpha is 1.</summary>
     public class Gradient
     {
         GradientColorKey[] m_ColorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
-        GradientAlphaKey[] m_AlphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
 
         public GradientColorKey[] colorKeys
         {
@@ -86,20 +62,7 @@ namespace UnityEngine
             set => m_ColorKeys = Sorted(value ?? new GradientColorKey[0]);
         }
 
-        public GradientAlphaKey[] alphaKeys
-        {
-            get => m_AlphaKeys;
-            set => m_AlphaKeys = Sorted(value ?? new GradientAlphaKey[0]);
-        }
-
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-        {
-            this.colorKeys = colorKeys;
-            this.alphaKeys = alphaKeys;
-        }
-
         static GradientColorKey[] Sorted(GradientColorKey[] k) { var c = (GradientColorKey[])k.Clone(); Array.Sort(c, (p, q) => p.time.CompareTo(q.time)); return c; }
-        static GradientAlphaKey[] Sorted(GradientAlphaKey[] k) { var c = (GradientAlphaKey[])k.Clone(); Array.Sort(c, (p, q) => p.time.CompareTo(q.time)); return c; }
 
         public Color Evaluate(float time)
         {
@@ -121,25 +84,7 @@ namespace UnityEngine
                         }
                     }
             }
-            float alpha = 1f;
-            if (m_AlphaKeys.Length > 0)
-            {
-                int n = m_AlphaKeys.Length;
-                if (time <= m_AlphaKeys[0].time) alpha = m_AlphaKeys[0].alpha;
-                else if (time >= m_AlphaKeys[n - 1].time) alpha = m_AlphaKeys[n - 1].alpha;
-                else
-                    for (int i = 0; i < n - 1; i++)
-                    {
-                        var p = m_AlphaKeys[i]; var q = m_AlphaKeys[i + 1];
-                        if (time >= p.time && time <= q.time)
-                        {
-                            float t = q.time > p.time ? (time - p.time) / (q.time - p.time) : 0f;
-                            alpha = Mathf.Lerp(p.alpha, q.alpha, t);
-                            break;
-                        }
-                    }
-            }
-            c.a = alpha;
+            c.a = 1f;
             return c;
         }
     }

@@ -1,5 +1,5 @@
-// Stand-in for Unity's coroutine machinery: Coroutine, YieldInstruction, WaitForSeconds, WaitForEndOfFrame, WaitUntil,
-// WaitWhile, CustomYieldInstruction, and the scheduler that EngineLoop drives.
+// Stand-in for Unity's coroutine machinery: Coroutine, YieldInstruction, WaitForSeconds, WaitForEndOfFrame, and the
+// scheduler that EngineLoop drives.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,54 +16,11 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
-    }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float m_Seconds;
-        double m_Until = -1;
-        public WaitForSecondsRealtime(float time) { m_Seconds = time; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (m_Until < 0) m_Until = Time.s_Realtime + m_Seconds;
-                if (Time.s_Realtime + 1e-6 < m_Until) return true;
-                m_Until = -1;
-                return false;
-            }
-        }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => !m_Predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => m_Predicate();
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal enum Wait { Frame, Seconds, EndOfFrame, Coroutine }
 
         internal MonoBehaviour m_Owner;
-        internal IEnumerator m_Routine;      // the enumerator StartCoroutine got
-        internal string m_MethodName;        // when started by name
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal bool m_Done;
         internal Wait m_Wait;
@@ -87,7 +44,7 @@ namespace UnityEngine
             s_InEndOfFrame = false;
         }
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
             if (owner == null || !owner.gameObject.IsLiveActive)
@@ -95,7 +52,7 @@ namespace UnityEngine
                 Debug.EngineError($"Coroutine couldn't be started because the the game object '{(owner == null ? "null" : owner.name)}' is inactive!");
                 return null;
             }
-            var c = new Coroutine { m_Owner = owner, m_Routine = routine, m_MethodName = methodName };
+            var c = new Coroutine { m_Owner = owner };
             c.m_Stack.Push(routine);
             s_All.Add(c);
             Advance(c);
@@ -226,23 +183,6 @@ namespace UnityEngine
             }
             finally { s_InEndOfFrame = false; }
             s_All.RemoveAll(c => c.m_Done);
-        }
-
-        internal static void Stop(MonoBehaviour owner, Coroutine routine)
-        {
-            if (routine != null && routine.m_Owner == owner) Kill(routine);
-        }
-
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (var c in s_All)
-                if (c.m_Owner == owner && !c.m_Done && c.m_Routine == routine) Kill(c);
-        }
-
-        internal static void Stop(MonoBehaviour owner, string methodName)
-        {
-            foreach (var c in s_All)
-                if (c.m_Owner == owner && !c.m_Done && c.m_MethodName == methodName) Kill(c);
         }
 
         internal static void StopAll(MonoBehaviour owner)

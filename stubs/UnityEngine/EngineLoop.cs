@@ -36,9 +36,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Number of frames run since Reset.</summary>
-        public static int FrameCount => Time.s_FrameCount;
-
         /// <summary>Destroys every object (no messages), clears scene state, time, input, invokes, coroutines, resource cache.</summary>
         public static void Reset()
         {
@@ -56,7 +53,6 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             Screen.Reset();
-            Application.Reset();
             Resources.ClearCache();
             SceneManagement.SceneManager.ResetState();
             Debug.ResetLogger();
@@ -155,25 +151,6 @@ namespace UnityEngine
         internal static void BecameRootIfRoot(GameObject go)
         {
             if (go.m_Transform.m_Parent == null) BecameRoot(go);
-        }
-
-        internal static int RootIndex(GameObject go)
-        {
-            int i = 0;
-            foreach (var r in Roots)
-            {
-                if (r == go) return i;
-                i++;
-            }
-            return -1;
-        }
-
-        /// <summary>Scene objects (not templates) in hierarchy order, active or not.</summary>
-        internal static List<GameObject> LiveObjects()
-        {
-            var list = new List<GameObject>();
-            foreach (var root in Roots) AddSubtree(root.m_Transform, list, false);
-            return list;
         }
 
         static void AddSubtree(Transform t, List<GameObject> list, bool activeOnly)
@@ -336,16 +313,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void SendMessageToObject(GameObject go, string name)
-        {
-            foreach (var c in go.m_Components.ToArray())
-                if (c is MonoBehaviour mb && !mb.m_Destroyed)
-                {
-                    var m = FindMethod(mb.GetType(), name, 0);
-                    if (m != null) CallMethod(mb, m, null, name);
-                }
-        }
-
         // ---------------------------------------------------------------- Invoke
 
         sealed class InvokeEntry
@@ -366,13 +333,6 @@ namespace UnityEngine
         {
             foreach (var e in s_Invokes)
                 if (e.owner == (object)owner && (methodName == null || e.method == methodName)) e.cancelled = true;
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string methodName)
-        {
-            foreach (var e in s_Invokes)
-                if (!e.cancelled && e.owner == (object)owner && (methodName == null || e.method == methodName)) return true;
-            return false;
         }
 
         static void RunInvokes()

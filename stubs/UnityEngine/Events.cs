@@ -7,9 +7,7 @@ using System.Reflection;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
     public abstract class UnityEventBase
     {
@@ -27,10 +25,6 @@ namespace UnityEngine.Events
         {
             m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName, hasArgument = hasArgument, argument = argument });
         }
-
-        public int GetPersistentEventCount() => m_PersistentCalls.Count;
-        public string GetPersistentMethodName(int index) => m_PersistentCalls[index].methodName;
-        public Object GetPersistentTarget(int index) => m_PersistentCalls[index].target;
 
         protected void InvokePersistent()
         {
@@ -73,44 +67,11 @@ namespace UnityEngine.Events
         readonly List<UnityAction> m_Calls = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { if (call != null) m_Calls.Add(call); }
-        public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
-        /// <summary>Removes the runtime listeners (AddListener) only, as Unity does; layout-wired calls stay.</summary>
-        public void RemoveAllListeners() { m_Calls.Clear(); }
 
         public void Invoke()
         {
             InvokePersistent();
             foreach (var c in m_Calls.ToArray()) c();
-        }
-    }
-
-    public class UnityEvent<T0> : UnityEventBase
-    {
-        readonly List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
-
-        public void AddListener(UnityAction<T0> call) { if (call != null) m_Calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { m_Calls.Remove(call); }
-        public void RemoveAllListeners() { m_Calls.Clear(); }
-
-        public void Invoke(T0 arg0)
-        {
-            InvokePersistent();
-            foreach (var c in m_Calls.ToArray()) c(arg0);
-        }
-    }
-
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        readonly List<UnityAction<T0, T1>> m_Calls = new List<UnityAction<T0, T1>>();
-
-        public void AddListener(UnityAction<T0, T1> call) { if (call != null) m_Calls.Add(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { m_Calls.Remove(call); }
-        public void RemoveAllListeners() { m_Calls.Clear(); }
-
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            InvokePersistent();
-            foreach (var c in m_Calls.ToArray()) c(arg0, arg1);
         }
     }
 }

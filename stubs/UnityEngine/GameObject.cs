@@ -1,4 +1,4 @@
-// Stand-in for Unity's GameObject: components, active state, layer/tag, and GameObject.Find.
+// Stand-in for Unity's GameObject: components, active state and layer/tag.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -15,14 +15,7 @@ namespace UnityEngine
         int m_Layer;
         string m_Tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name) : this(name, false) { }
-
-        public GameObject(string name, params Type[] components) : this(name, false)
-        {
-            foreach (var t in components) AddComponent(t);
-        }
 
         internal GameObject(string name, bool asset, bool rect = false)
         {
@@ -53,8 +46,6 @@ namespace UnityEngine
             set => m_Tag = string.IsNullOrEmpty(value) ? "Untagged" : value;
         }
 
-        public bool CompareTag(string tag) => m_Tag == tag;
-
         public bool activeSelf => m_ActiveSelf;
 
         /// <summary>Active itself and all parents, and part of the scene (templates from Resources are not).</summary>
@@ -74,10 +65,6 @@ namespace UnityEngine
 
         /// <summary>In the scene, active in hierarchy and not destroyed: Awake/Update/coroutines run.</summary>
         internal bool IsLiveActive => !m_Destroyed && ActiveChain && !IsAsset;
-
-        public bool isStatic { get; set; }
-
-        public SceneManagement.Scene scene => SceneManagement.SceneManager.GetActiveScene();
 
         public void SetActive(bool value)
         {
@@ -102,8 +89,7 @@ namespace UnityEngine
                 throw new ArgumentException($"AddComponent: a GameObject has exactly one Transform ({componentType.Name})");
             }
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var rt in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (rt != null && GetComponent(rt) == null) AddComponent(rt);
+                if (req.m_Type0 != null && GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             var c = CreateComponent(componentType);
             EngineLoop.ComponentAdded(c);
             return c;
@@ -169,19 +155,6 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (var c in m_Components)
-                if (!c.m_Destroyed && c.GetType().Name == type) return c;
-            return null;
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             var list = new List<T>();
@@ -194,14 +167,6 @@ namespace UnityEngine
             results.Clear();
             foreach (var c in m_Components)
                 if (!c.m_Destroyed && c is T t) results.Add(t);
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            var list = new List<Component>();
-            foreach (var c in m_Components)
-                if (!c.m_Destroyed && type.IsInstanceOfType(c)) list.Add(c);
-            return list.ToArray();
         }
 
         // "active" below is activeSelf of the object and all parents (so it also works on templates)
@@ -230,15 +195,6 @@ namespace UnityEngine
             return default;
         }
 
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
-            foreach (var c in ComponentsInChildren(includeInactive))
-                if (type.IsInstanceOfType(c)) return c;
-            return null;
-        }
-
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 
         public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -248,24 +204,12 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
-
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
         {
             results.Clear();
             foreach (var c in ComponentsInChildren(includeInactive))
                 if (c is T t) results.Add(t);
         }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            var list = new List<Component>();
-            foreach (var c in ComponentsInChildren(includeInactive))
-                if (type.IsInstanceOfType(c)) list.Add(c);
-            return list.ToArray();
-        }
-
-        public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
 
         public T GetComponentInParent<T>(bool includeInactive)
         {
@@ -277,54 +221,6 @@ namespace UnityEngine
                 if (c != null) return c;
             }
             return default;
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (var t = m_Transform; t != null; t = t.m_Parent)
-            {
-                var go = t.m_GameObject;
-                if (!includeInactive && !go.ActiveChain) continue;
-                foreach (var c in go.m_Components)
-                    if (!c.m_Destroyed && c is T x) list.Add(x);
-            }
-            return list.ToArray();
-        }
-
-        public void SendMessage(string methodName) => EngineLoop.SendMessageToObject(this, methodName);
-
-        // ---- finding ----
-
-        /// <summary>The first active scene object with that name (or hierarchy path "A/B").</summary>
-        public static GameObject Find(string name)
-        {
-            if (name == null) return null;
-            if (name.Contains("/"))
-            {
-                var p = name.StartsWith("/") ? name.Substring(1) : name;
-                return EngineLoop.FindByPath(p);
-            }
-            foreach (var go in EngineLoop.LiveObjects())
-                if (go.name == name && go.activeInHierarchy) return go;
-            return null;
-        }
-
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (var go in EngineLoop.LiveObjects())
-                if (go.m_Tag == tag && go.activeInHierarchy) return go;
-            return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var list = new List<GameObject>();
-            foreach (var go in EngineLoop.LiveObjects())
-                if (go.m_Tag == tag && go.activeInHierarchy) list.Add(go);
-            return list.ToArray();
         }
     }
 }

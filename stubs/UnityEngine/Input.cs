@@ -6,12 +6,7 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Clear = 12, Return = 13, Pause = 19, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1 = 49, Alpha2 = 50, Alpha3 = 51, Alpha4 = 52, Alpha5 = 53, Alpha6 = 54, Alpha7 = 55, Alpha8 = 56, Alpha9 = 57,
-        A = 97, B = 98, C = 99, D = 100, E = 101, F = 102, G = 103, H = 104, I = 105, J = 106, K = 107, L = 108, M = 109,
-        N = 110, O = 111, P = 112, Q = 113, R = 114, S = 115, T = 116, U = 117, V = 118, W = 119, X = 120, Y = 121, Z = 122,
-        Delete = 127, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Home = 278, End = 279,
-        Menu = 319, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325,
+        Escape = 27,
     }
 
     public static class Input
@@ -23,15 +18,11 @@ namespace UnityEngine
         static readonly bool[] s_Up = new bool[3];
         static readonly HashSet<KeyCode> s_PendingKeys = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>();
-        static readonly HashSet<KeyCode> s_KeysUp = new HashSet<KeyCode>();
 
         /// <summary>Mouse position in screen pixels (host-settable).</summary>
         public static Vector3 mousePosition { get; set; }
 
         public static int touchCount => 0;
-        public static bool touchSupported => false;
-        public static bool mousePresent => true;
-        public static bool multiTouchEnabled { get; set; }
 
         /// <summary>Host side: press (held = true) or release a mouse button; the edge shows in the next frame.</summary>
         public static void SetMouseButton(int button, bool held)
@@ -42,19 +33,14 @@ namespace UnityEngine
             else s_PendingUp[button] = true;
         }
 
-        /// <summary>Host side: GetKeyDown(key) (and GetKey) is true for the next frame only; GetKeyUp the frame after.</summary>
+        /// <summary>Host side: GetKeyDown(key) is true for the next frame only.</summary>
         public static void PressKey(KeyCode key) => s_PendingKeys.Add(key);
 
         public static bool GetMouseButton(int button) => button >= 0 && button < 3 && (s_Held[button] || s_Down[button]);
         public static bool GetMouseButtonDown(int button) => button >= 0 && button < 3 && s_Down[button];
         public static bool GetMouseButtonUp(int button) => button >= 0 && button < 3 && s_Up[button];
 
-        public static bool GetKey(KeyCode key) => s_KeysDown.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_KeysDown.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => s_KeysUp.Contains(key);
-
-        public static bool anyKey => s_KeysDown.Count > 0 || s_Held[0] || s_Held[1] || s_Held[2];
-        public static bool anyKeyDown => s_KeysDown.Count > 0 || s_Down[0] || s_Down[1] || s_Down[2];
 
         internal static void BeginFrame()
         {
@@ -64,8 +50,6 @@ namespace UnityEngine
                 s_Up[i] = s_PendingUp[i];
                 s_PendingDown[i] = s_PendingUp[i] = false;
             }
-            s_KeysUp.Clear();
-            s_KeysUp.UnionWith(s_KeysDown);
             s_KeysDown.Clear();
             s_KeysDown.UnionWith(s_PendingKeys);
             s_PendingKeys.Clear();
@@ -76,7 +60,6 @@ namespace UnityEngine
             for (int i = 0; i < 3; i++) s_Held[i] = s_PendingDown[i] = s_PendingUp[i] = s_Down[i] = s_Up[i] = false;
             s_PendingKeys.Clear();
             s_KeysDown.Clear();
-            s_KeysUp.Clear();
             mousePosition = Vector3.zero;
         }
     }

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.Object: names, Unity's "fake null", Destroy/DestroyImmediate/DontDestroyOnLoad,
-// Instantiate (see Instantiate.cs) and FindObjectOfType/FindObjectsOfType.
+// Instantiate (see Instantiate.cs) and FindObjectOfType.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -20,8 +19,6 @@ namespace UnityEngine
 
         internal virtual string GetName() => m_Name;
         internal virtual void SetName(string value) { m_Name = value ?? ""; }
-
-        public int GetInstanceID() => m_InstanceId;
 
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.m_Destroyed;
 
@@ -79,13 +76,8 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original) => Cloner.Instantiate(original, null, false, null, null);
         public static Object Instantiate(Object original, Transform parent) => Cloner.Instantiate(original, parent, false, null, null);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Cloner.Instantiate(original, parent, instantiateInWorldSpace, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Instantiate(original, null, true, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Cloner.Instantiate(original, parent, true, position, rotation);
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original, null, false, null, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Instantiate(original, parent, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Cloner.Instantiate(original, parent, worldPositionStays, null, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Instantiate(original, null, true, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Cloner.Instantiate(original, parent, true, position, rotation);
 
         // ---- finding (live scene objects active in hierarchy; enabled-ness is not checked) ----
@@ -103,14 +95,5 @@ namespace UnityEngine
             foreach (var o in EngineLoop.FindObjects(type, false)) return o;
             return null;
         }
-
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            var list = new List<T>();
-            foreach (var o in EngineLoop.FindObjects(typeof(T), false)) list.Add((T)o);
-            return list.ToArray();
-        }
-
-        public static Object[] FindObjectsOfType(Type type) => new List<Object>(EngineLoop.FindObjects(type, false)).ToArray();
     }
 }

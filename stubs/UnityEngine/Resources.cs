@@ -34,16 +34,6 @@ namespace UnityEngine
             return result;
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            var one = Load<T>(path);
-            return one != null ? new[] { one } : new T[0];
-        }
-
-        public static void UnloadAsset(Object assetToUnload) { }
-
-        public static void UnloadUnusedAssets() { }
-
         static Object LoadUncached(string path, Type type)
         {
             string file = FindFile(path, type == typeof(TextAsset));
@@ -102,13 +92,6 @@ namespace UnityEngine
             finally { s_Loading.Remove(path); }
             s_Templates[path] = t;
             return t;
-        }
-
-        /// <summary>Whether a layout file exists for that Resources path.</summary>
-        internal static bool HasLayout(string path)
-        {
-            var f = FindFile(path.Replace('\\', '/').Trim('/'), false);
-            return f != null && f.EndsWith(".json", StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>The file for a Resources path (any extension, case-insensitive as Unity); .json first, or text first.</summary>

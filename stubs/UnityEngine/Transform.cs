@@ -1,11 +1,10 @@
 // Stand-in for Unity's Transform and RectTransform: hierarchy, and local/world position, rotation and scale.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { World = 0, Self = 1 }
+    public enum Space { Self = 1 }
 
     public class Transform : Component, IEnumerable
     {
@@ -25,7 +24,6 @@ namespace UnityEngine
         public Transform parent
         {
             get => m_Parent;
-            set => SetParent(value, true);
         }
 
         public Transform root
@@ -95,33 +93,6 @@ namespace UnityEngine
             return t;
         }
 
-        public Transform FindChild(string n) => Find(n);
-
-        public bool IsChildOf(Transform p)
-        {
-            for (var t = this; t != null; t = t.m_Parent)
-                if (t == p) return true;
-            return false;
-        }
-
-        public int GetSiblingIndex() => m_Parent != null ? m_Parent.m_Children.IndexOf(this) : EngineLoop.RootIndex(m_GameObject);
-
-        public void SetSiblingIndex(int index)
-        {
-            if (m_Parent == null) return;
-            var list = m_Parent.m_Children;
-            list.Remove(this);
-            list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
-        }
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public void DetachChildren()
-        {
-            foreach (var c in m_Children.ToArray()) c.SetParent(null, true);
-        }
-
         public IEnumerator GetEnumerator() => m_Children.ToArray().GetEnumerator();
 
         // ---- local values ----
@@ -130,12 +101,6 @@ namespace UnityEngine
         {
             get => m_LocalPosition;
             set => m_LocalPosition = value;
-        }
-
-        public Quaternion localRotation
-        {
-            get => m_LocalRotation;
-            set => m_LocalRotation = value;
         }
 
         public Vector3 localScale
@@ -172,17 +137,11 @@ namespace UnityEngine
 
         public Vector3 lossyScale => m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
 
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 forward => rotation * Vector3.forward;
-
         public Vector3 TransformPoint(Vector3 p)
         {
             Vector3 v = m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, p);
             return m_Parent == null ? v : m_Parent.TransformPoint(v);
         }
-
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
 
         public Vector3 InverseTransformPoint(Vector3 p)
         {
@@ -190,32 +149,6 @@ namespace UnityEngine
             v = Quaternion.Inverse(m_LocalRotation) * (v - m_LocalPosition);
             return new Vector3(Div(v.x, m_LocalScale.x), Div(v.y, m_LocalScale.y), Div(v.z, m_LocalScale.z));
         }
-
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-
-        public void Translate(Vector3 translation) => Translate(translation, Space.Self);
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            if (relativeTo == Space.World) position += translation;
-            else position += TransformDirection(translation);
-        }
-
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
-
-        public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
-
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            var q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) m_LocalRotation = m_LocalRotation * q;
-            else rotation = q * rotation;
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-
-        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) => Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
 
         public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
 
@@ -239,17 +172,6 @@ namespace UnityEngine
             set => m_SizeDelta = value;
         }
 
-        /// <summary>Stand-in: the same as localPosition.xy (anchors are not modelled).</summary>
-        public Vector2 anchoredPosition
-        {
-            get => new Vector2(localPosition.x, localPosition.y);
-            set => localPosition = new Vector3(value.x, value.y, localPosition.z);
-        }
-
-        public Vector2 pivot => new Vector2(0.5f, 0.5f);
-
-        public Rect rect => new Rect(-m_SizeDelta.x / 2f, -m_SizeDelta.y / 2f, m_SizeDelta.x, m_SizeDelta.y);
-
         /// <summary>Corners in world space: bottom-left, top-left, top-right, bottom-right.</summary>
         public void GetWorldCorners(Vector3[] fourCornersArray)
         {
@@ -263,15 +185,6 @@ namespace UnityEngine
             fourCornersArray[1] = TransformPoint(new Vector3(-hx, hy, 0));
             fourCornersArray[2] = TransformPoint(new Vector3(hx, hy, 0));
             fourCornersArray[3] = TransformPoint(new Vector3(hx, -hy, 0));
-        }
-
-        public void GetLocalCorners(Vector3[] fourCornersArray)
-        {
-            float hx = m_SizeDelta.x / 2f, hy = m_SizeDelta.y / 2f;
-            fourCornersArray[0] = new Vector3(-hx, -hy, 0);
-            fourCornersArray[1] = new Vector3(-hx, hy, 0);
-            fourCornersArray[2] = new Vector3(hx, hy, 0);
-            fourCornersArray[3] = new Vector3(hx, -hy, 0);
         }
     }
 }

@@ -5,12 +5,10 @@ using System.Collections.Generic;
 /// </summary>
 public class Cake
 {
-    public int index;
     public List<Node> cakeParts;
 
     public Cake(int index, List<Node> nodes)
     {
-        this.index = index;
         cakeParts = nodes;
     }
 }

@@ -26,7 +26,6 @@ public class Item : MonoBehaviour
     public ItemType next = ItemType.None;
     public ItemType Next
     {
-        get { return next; }
         set { next = value; }
     }
 
@@ -56,7 +55,6 @@ public class Item : MonoBehaviour
     private int timebomb;
     private int cakePart;
     private int cakeIndex = -1;
-    private bool spawnAnim;
     private SpriteRenderer timerRenderer;
 
     private float dropSpeed;
@@ -107,7 +105,6 @@ public class Item : MonoBehaviour
     /// </summary>
     public Vector3 spawnPoint
     {
-        get { return spawnPosition; }
         set
         {
             spawnPosition = value;
@@ -121,10 +118,8 @@ public class Item : MonoBehaviour
     /// </summary>
     public bool showSpawnAnim
     {
-        get { return spawnAnim; }
         set
         {
-            spawnAnim = value;
             if (value)
             {
                 StartCoroutine(SpawnAnimCoroutine());
@@ -154,7 +149,7 @@ public class Item : MonoBehaviour
     public void Init(Node owner, ItemType requested, ItemData data)
     {
         node = owner;
-        board = owner != null ? owner.board : null;
+        board = owner.board;
         originType = requested;
 
         ItemType t = requested;
@@ -222,8 +217,7 @@ public class Item : MonoBehaviour
     {
         int value = 0;
         var loader = LevelLoader.Instance;
-        if (owner != null && loader != null && loader.timebommValueMatrix != null
-            && owner.i < loader.timebommValueMatrix.Count && owner.j < loader.timebommValueMatrix[owner.i].Count)
+        if (loader != null && owner.i < loader.timebommValueMatrix.Count && owner.j < loader.timebommValueMatrix[owner.i].Count)
         {
             int.TryParse(loader.timebommValueMatrix[owner.i][owner.j], out value);
         }
@@ -384,7 +378,6 @@ public class Item : MonoBehaviour
             yield return null;
         }
         transform.localScale = Vector3.one;
-        spawnAnim = false;
     }
 
     #endregion
@@ -632,7 +625,7 @@ public class Item : MonoBehaviour
 
     public bool IsChocolate()
     {
-        return type == ItemType.Chocolate || (type >= ItemType.Chocolate1Layer && type <= ItemType.Chocolate6Layer);
+        return type == ItemType.Chocolate;
     }
 
     public bool IsCake()
@@ -1301,7 +1294,7 @@ public class Item : MonoBehaviour
     {
         var loader = LevelLoader.Instance;
         int order = n.OrderOnBoard();
-        if (loader == null || loader.hideConfigItemLayerData == null || order < 0 || order >= loader.hideConfigItemLayerData.Count)
+        if (loader == null || order < 0 || order >= loader.hideConfigItemLayerData.Count)
         {
             return ItemType.None;
         }
@@ -1494,7 +1487,7 @@ public class Item : MonoBehaviour
         }
     }
 
-    private static void SpawnEffect(string path, Vector3 position)
+    internal static void SpawnEffect(string path, Vector3 position)
     {
         if (ParticleManager.Instance != null)
         {

@@ -18,14 +18,11 @@ public class Jelly : MonoBehaviour
         {
             return;
         }
-        if (ParticleManager.Instance != null)
-        {
-            ParticleManager.Instance.SpawnParticle(Configure.FX_Explosion_JellyPrefix, transform.position, null, -2f);
-        }
+        Item.SpawnEffect(Configure.FX_Explosion_JellyPrefix, transform.position);
         if (type == JellyType.Jelly2)
         {
             type = JellyType.Jelly1;
-            CopySprite(Configure.Jelly1);
+            Util.CopySprite(gameObject, Configure.Jelly1);
             return;
         }
         Node owner = node;
@@ -33,16 +30,5 @@ public class Jelly : MonoBehaviour
         node = null;
         owner.board.CollectJelly(this);
         Object.Destroy(gameObject);
-    }
-
-    private void CopySprite(string prefabPath)
-    {
-        GameObject prefab = Resources.Load<GameObject>(prefabPath);
-        SpriteRenderer from = prefab != null ? prefab.GetComponent<SpriteRenderer>() : null;
-        SpriteRenderer to = GetComponent<SpriteRenderer>();
-        if (from != null && to != null)
-        {
-            to.sprite = from.sprite;
-        }
     }
 }

@@ -10,10 +10,7 @@ public class Lock : MonoBehaviour
 
     public void Hit(Node owner)
     {
-        if (ParticleManager.Instance != null)
-        {
-            ParticleManager.Instance.SpawnParticle(Configure.FX_Explosion_LockPrefix, transform.position, null, -2f);
-        }
+        Item.SpawnEffect(Configure.FX_Explosion_LockPrefix, transform.position);
         if (AudioManager.Instance != null)
         {
             AudioManager.Instance.PlayDestroyLock();
@@ -21,20 +18,11 @@ public class Lock : MonoBehaviour
         if (type == LockType.Lock2)
         {
             type = LockType.Lock1;
-            GameObject prefab = Resources.Load<GameObject>(Configure.Lock1);
-            SpriteRenderer from = prefab != null ? prefab.GetComponent<SpriteRenderer>() : null;
-            SpriteRenderer to = GetComponent<SpriteRenderer>();
-            if (from != null && to != null)
-            {
-                to.sprite = from.sprite;
-            }
+            Util.CopySprite(gameObject, Configure.Lock1);
             return;
         }
-        if (owner != null)
-        {
-            owner.lockScript = null;
-            owner.board.CollectLock(this);
-        }
+        owner.lockScript = null;
+        owner.board.CollectLock(this);
         Object.Destroy(gameObject);
     }
 }

@@ -11,10 +11,7 @@ public class MovableOil : MonoBehaviour
     public void Hit(Item owner)
     {
         layerNumber--;
-        if (ParticleManager.Instance != null)
-        {
-            ParticleManager.Instance.SpawnParticle(Configure.FX_Explosion_MoveOilPrefix, transform.position, null, -2f);
-        }
+        Item.SpawnEffect(Configure.FX_Explosion_MoveOilPrefix, transform.position);
         if (AudioManager.Instance != null)
         {
             AudioManager.Instance.PlayDestroyOil();
@@ -28,10 +25,7 @@ public class MovableOil : MonoBehaviour
             }
             return;
         }
-        if (owner != null && owner.movableOil == this)
-        {
-            owner.movableOil = null;
-        }
+        owner.movableOil = null;
         transform.SetParent(null);
         Object.Destroy(gameObject);
     }

@@ -140,7 +140,7 @@ public class Node : MonoBehaviour
         List<int> weights = new List<int>();
         List<int> timers = new List<int>();
         int total = 0;
-        if (LevelLoader.Instance != null && LevelLoader.Instance.ratioDict != null)
+        if (LevelLoader.Instance != null)
         {
             foreach (KeyValuePair<string, int> kv in LevelLoader.Instance.ratioDict)
             {
@@ -220,7 +220,7 @@ public class Node : MonoBehaviour
     {
         var loader = LevelLoader.Instance;
         int order = OrderOnBoard();
-        if (loader == null || loader.itemDetailedInfomation == null || order < 0 || order >= loader.itemDetailedInfomation.Count)
+        if (loader == null || order < 0 || order >= loader.itemDetailedInfomation.Count)
         {
             return null;
         }
@@ -394,7 +394,7 @@ public class Node : MonoBehaviour
     private Node FallNext(Node n, out bool jump)
     {
         Node to;
-        if (board.fromToNodeDict != null && board.fromToNodeDict.TryGetValue(n, out to) && to != null)
+        if (board.fromToNodeDict.TryGetValue(n, out to) && to != null)
         {
             jump = true;
             return to;
@@ -406,18 +406,15 @@ public class Node : MonoBehaviour
     // 掉到 n 的物体来自的格子：传送门出口来自入口，否则上方格子（上方是传送门入口时没有）
     private Node FallSource(Node n)
     {
-        if (board.fromToNodeDict != null)
+        foreach (KeyValuePair<Node, Node> kv in board.fromToNodeDict)
         {
-            foreach (KeyValuePair<Node, Node> kv in board.fromToNodeDict)
+            if (kv.Value == n)
             {
-                if (kv.Value == n)
-                {
-                    return kv.Key;
-                }
+                return kv.Key;
             }
         }
         Node up = n.TopNeighbor();
-        if (up != null && board.fromToNodeDict != null && board.fromToNodeDict.ContainsKey(up))
+        if (up != null && board.fromToNodeDict.ContainsKey(up))
         {
             return null;
         }
@@ -429,12 +426,12 @@ public class Node : MonoBehaviour
     #region matching
 
     /// <summary>
-    /// 经过这个格子的同色连线（Row 横、Colum 竖、None 两个方向）；不够 matches 个时返回空列表
+    /// 经过这个格子的同色连线（Colum 只看竖、None 横竖两个方向）；不够 matches 个时返回空列表
     /// </summary>
     public List<Item> FindMatches(FindDirection direction = FindDirection.None, int matches = 3)
     {
         List<Item> result = new List<Item>();
-        if (direction == FindDirection.Row || direction == FindDirection.None)
+        if (direction == FindDirection.None)
         {
             List<Item> row = Run(true, MatchFilter.Any);
             if (row.Count >= matches)
@@ -442,19 +439,10 @@ public class Node : MonoBehaviour
                 result.AddRange(row);
             }
         }
-        if (direction == FindDirection.Colum || direction == FindDirection.None)
+        List<Item> column = Run(false, MatchFilter.Any);
+        if (column.Count >= matches)
         {
-            List<Item> column = Run(false, MatchFilter.Any);
-            if (column.Count >= matches)
-            {
-                foreach (Item it in column)
-                {
-                    if (!result.Contains(it))
-                    {
-                        result.Add(it);
-                    }
-                }
-            }
+            AddNew(result, column);
         }
         return result;
     }
@@ -464,17 +452,7 @@ public class Node : MonoBehaviour
     /// </summary>
     public List<Item> GetMatchesSame()
     {
-        List<Item> row = Run(true, MatchFilter.Combine);
-        if (row.Count >= 5)
-        {
-            return row;
-        }
-        List<Item> column = Run(false, MatchFilter.Combine);
-        if (column.Count >= 5)
-        {
-            return column;
-        }
-        return null;
+        return LongRun(5);
     }
 
     /// <summary>
@@ -493,13 +471,7 @@ public class Node : MonoBehaviour
             return null;
         }
         List<Item> result = new List<Item>(row);
-        foreach (Item it in column)
-        {
-            if (!result.Contains(it))
-            {
-                result.Add(it);
-            }
-        }
+        AddNew(result, column);
         return result;
     }
 
@@ -508,17 +480,7 @@ public class Node : MonoBehaviour
     /// </summary>
     public List<Item> GetMatchesColRow()
     {
-        List<Item> row = Run(true, MatchFilter.Combine);
-        if (row.Count >= 4)
-        {
-            return row;
-        }
-        List<Item> column = Run(false, MatchFilter.Combine);
-        if (column.Count >= 4)
-        {
-            return column;
-        }
-        return null;
+        return LongRun(4);
     }
 
     /// <summary>
@@ -539,15 +501,37 @@ public class Node : MonoBehaviour
             {
                 result = new List<Item>();
             }
-            foreach (Item it in column)
-            {
-                if (!result.Contains(it))
-                {
-                    result.Add(it);
-                }
-            }
+            AddNew(result, column);
         }
         return result;
+    }
+
+    // 横或竖（先看横）至少 length 个的连线，没有时为 null
+    private List<Item> LongRun(int length)
+    {
+        List<Item> row = Run(true, MatchFilter.Combine);
+        if (row.Count >= length)
+        {
+            return row;
+        }
+        List<Item> column = Run(false, MatchFilter.Combine);
+        if (column.Count >= length)
+        {
+            return column;
+        }
+        return null;
+    }
+
+    // 把 items 里 list 还没有的加到 list 后面
+    private static void AddNew(List<Item> list, List<Item> items)
+    {
+        foreach (Item it in items)
+        {
+            if (!list.Contains(it))
+            {
+                list.Add(it);
+            }
+        }
     }
 
     private enum MatchFilter

@@ -10,10 +10,7 @@ public class Oil : MonoBehaviour
 
     public void Hit(Node owner)
     {
-        if (ParticleManager.Instance != null)
-        {
-            ParticleManager.Instance.SpawnParticle(Configure.FX_Explosion_OilePrefix, transform.position, null, -2f);
-        }
+        Item.SpawnEffect(Configure.FX_Explosion_OilePrefix, transform.position);
         if (type == OilType.Oil2)
         {
             type = OilType.Oil1;
@@ -21,24 +18,15 @@ public class Oil : MonoBehaviour
             {
                 AudioManager.Instance.PlayDestroyOil2();
             }
-            GameObject prefab = Resources.Load<GameObject>(Configure.Oil1);
-            SpriteRenderer from = prefab != null ? prefab.GetComponent<SpriteRenderer>() : null;
-            SpriteRenderer to = GetComponent<SpriteRenderer>();
-            if (from != null && to != null)
-            {
-                to.sprite = from.sprite;
-            }
+            Util.CopySprite(gameObject, Configure.Oil1);
             return;
         }
         if (AudioManager.Instance != null)
         {
             AudioManager.Instance.PlayDestroyOil();
         }
-        if (owner != null)
-        {
-            owner.oil = null;
-            owner.board.CollectOil(this);
-        }
+        owner.oil = null;
+        owner.board.CollectOil(this);
         Object.Destroy(gameObject);
     }
 }

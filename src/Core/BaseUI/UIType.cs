@@ -1,6 +1,5 @@
 public enum UIType
 {
-    None = 0,
     LevelInfo,
     Store,
     RaycastMask,

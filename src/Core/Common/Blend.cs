@@ -2,7 +2,6 @@ namespace UnityEngine.UI
 {
     public enum Blend
     {
-        Override,
         Add,
         Multiply,
     }

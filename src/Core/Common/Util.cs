@@ -17,6 +17,20 @@ public static class Util
         return !string.IsNullOrEmpty(value) && int.TryParse(value.Trim(), out result);
     }
 
+    /// <summary>
+    /// 换成预制件上的图片（果冻、锁、油少了一层）
+    /// </summary>
+    public static void CopySprite(GameObject go, string prefabPath)
+    {
+        GameObject prefab = Resources.Load<GameObject>(prefabPath);
+        SpriteRenderer from = prefab != null ? prefab.GetComponent<SpriteRenderer>() : null;
+        SpriteRenderer to = go.GetComponent<SpriteRenderer>();
+        if (from != null && to != null)
+        {
+            to.sprite = from.sprite;
+        }
+    }
+
     public static void SetLayerRecursively(GameObject go, int layer)
     {
         if (go == null)

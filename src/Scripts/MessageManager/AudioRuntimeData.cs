@@ -6,8 +6,6 @@ using UnityEngine;
 /// </summary>
 public class AudioRuntimeData
 {
-    public AudioClip clip;
-    public string path;
     public float lastedPlayTime;
     /// <summary>
     /// 这些音效正在播放时，本音效不播
@@ -27,8 +25,6 @@ public class AudioRuntimeData
 
     public AudioRuntimeData(AudioClip clip, string path, float lastedPlayTime, List<string> listPriorityClip, float playInterval, float volumeScale, float clipLength)
     {
-        this.clip = clip;
-        this.path = path;
         this.lastedPlayTime = lastedPlayTime;
         this.listPriorityClip = listPriorityClip;
         this.playInterval = playInterval;

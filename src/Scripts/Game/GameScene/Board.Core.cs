@@ -175,11 +175,6 @@ public partial class Board : MonoBehaviour
     GameState lastState;
     #endregion
 
-    void Awake()
-    {
-        state = GameState.wait;
-    }
-
     void Start()
     {
         // the panels live on the play canvas, another root of the scene
@@ -385,7 +380,7 @@ public partial class Board : MonoBehaviour
     // a cat at the map exit is collected once the board has settled
     void UpdateCollectable()
     {
-        if (!Idle() || collectableTargets == null || collectableTargets.Count == 0)
+        if (!Idle() || collectableTargets.Count == 0)
         {
             return;
         }
@@ -600,8 +595,7 @@ public partial class Board : MonoBehaviour
 
     bool HasMatch(Node node)
     {
-        List<Item> matches = node.FindMatches(FindDirection.None, 3);
-        return matches != null && matches.Count >= 3;
+        return node.FindMatches().Count >= 3;
     }
 
     // decides the moved pair: a special pair fires its combined effect (Item.SwapCombine), a match starts the

@@ -1,6 +1,5 @@
 public enum FindDirection
 {
     None = 0,
-    Row,
     Colum,
 }

@@ -7,12 +7,10 @@ public class WaterWaveEffect : MonoBehaviour
     public bool enableEffect;
     public float waveDuration = 1.5f;
 
-    private Vector3 waveCenter;
     private float waveStartTime;
 
     public void StartWave(Vector3 worldPos)
     {
-        waveCenter = worldPos;
         waveStartTime = Time.time;
         enableEffect = true;
     }
