@@ -53,7 +53,7 @@ public static class ScreenText
         return sb.ToString();
     }
 
-    // Active objects with a Text ("path \"text\"") or a Button ("path [on]" / "[off]" for interactable).
+    // Active objects with a Text ("path \"text\""), a Button ("path [on]" / "[off]" for interactable) or a filled Image ("path fill N%").
     static void AppendUI(StringBuilder sb, GameObject go, string path)
     {
         if (!go.activeInHierarchy)
@@ -62,6 +62,11 @@ public static class ScreenText
         }
         Button button = go.GetComponent<Button>();
         Text text = go.GetComponent<Text>();
+        Image bar = go.GetComponent<Image>();
+        if (bar != null && bar.type == Image.Type.Filled)
+        {
+            sb.Append("  ").Append(path).Append(" fill ").Append((int)System.Math.Round(bar.fillAmount * 100)).AppendLine("%");
+        }
         if (button != null || text != null)
         {
             sb.Append("  ").Append(path);

@@ -1,8 +1,12 @@
-// Stand-in for UnityEngine.UI.Image: a UI picture; its sprite, colour and fill amount are kept.
+// Stand-in for UnityEngine.UI.Image: a UI picture; its sprite, colour, type and fill amount are kept.
 namespace UnityEngine.UI
 {
     public class Image : Graphic
     {
+        public enum Type { Simple, Filled }
+
+        public Type type;
+
         [SerializeField]
         private Sprite m_Sprite;
 
