@@ -28,12 +28,9 @@ public static class ScreenText
         sb.AppendLine("scene: " + SceneManager.GetActiveScene().name);
 
         sb.AppendLine("ui:");
-        foreach (GameObject root in new List<GameObject>(EngineLoop.Roots))
+        foreach (GameObject root in EngineLoop.Roots)
         {
-            if (root != null)
-            {
-                AppendUI(sb, root, root.name);
-            }
+            AppendUI(sb, root, root.name);
         }
 
         Board board = Object.FindObjectOfType<Board>();

@@ -9,13 +9,11 @@ using Xunit;
 // The jobs that rest on the engine stand-in alone: saving, sound switches, the gradient effect, the camera.
 public class FoundationTests
 {
-    static string NewSaveDir()
+    static void NewSaveDir()
     {
         EngineLoop.Reset();
-        Resources.rootPath = Host.FindResourcesRoot();
-        string dir = Path.Combine(Path.GetTempPath(), "match3-tests", Path.GetRandomFileName());
-        Application.persistentDataPath = dir;
-        return dir;
+        Resources.rootPath = Game.ResourcesRoot;
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "match3-tests", Path.GetRandomFileName());
     }
 
     static GameDataManager NewDataManager()
@@ -100,26 +98,24 @@ public class FoundationTests
         Assert.Equal(255, vertices[2].color.g);
     }
 
-    [Fact]
-    public void GameCameraWidensTheViewOnANarrowScreenOnly()
+    // A camera of size 5 with the GameCamera, after its first frame on a screen of that size (the next
+    // EngineLoop.Reset puts the screen back).
+    static Camera GameCameraOn(int width, int height)
     {
         EngineLoop.Reset();
-        Screen.SetResolution(720, 1280, false);
+        Screen.SetResolution(width, height, false);
         var go = new GameObject("Main Camera");
         var cam = go.AddComponent<Camera>();
         cam.orthographicSize = 5f;
         go.AddComponent<GameCamera>();
         EngineLoop.Step();
-        Assert.Equal(12.8f / (2 * 720f / 1280f), cam.orthographicSize, 3);
+        return cam;
+    }
 
-        EngineLoop.Reset();
-        Screen.SetResolution(1280, 720, false);
-        go = new GameObject("Main Camera");
-        cam = go.AddComponent<Camera>();
-        cam.orthographicSize = 5f;
-        go.AddComponent<GameCamera>();
-        EngineLoop.Step();
-        Assert.Equal(5f, cam.orthographicSize);
-        Screen.SetResolution(720, 1280, false);
+    [Fact]
+    public void GameCameraWidensTheViewOnANarrowScreenOnly()
+    {
+        Assert.Equal(12.8f / (2 * 720f / 1280f), GameCameraOn(720, 1280).orthographicSize, 3);
+        Assert.Equal(5f, GameCameraOn(1280, 720).orthographicSize);
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Runtime.CompilerServices;
 using UnityEngine;
@@ -19,6 +20,9 @@ public static class Game
         return Path.GetDirectoryName(Path.GetDirectoryName(here));
     }
 
+    // The game's Resources in the checkout (with BUILD_ROOT the test assembly lies outside it).
+    public static string ResourcesRoot => Path.Combine(Checkout(), "src", "Assets", "Resources");
+
     public static string Run(params string[] lines)
     {
         var output = new StringWriter();
@@ -29,18 +33,39 @@ public static class Game
         return output.ToString();
     }
 
-    // From the splash into the Play scene of that level (opened first), with a repeatable board.
-    public static Board Play(int level, int seed = 1)
+    // From the splash (seed 1) to level select, with the levels up to that one open; `save` first changes the
+    // new save. Both happen before LevelSelect is built: its level items lock themselves by the progress they find.
+    public static void LevelSelect(int level, Action<GameDataManager> save = null)
     {
-        Start("seed " + seed, "wait 1");
-        // before LevelSelect is built: its level items lock themselves by the progress they find
-        GameDataManager.Instance.LevelProgress = Mathf.Max(level, GameDataManager.Instance.LevelProgress);
-        Run("click UISplash/Panel/ButtonStart", "wait 0.5", "click UISelectLevel/LevelGroup/Level" + level, "wait 0.5", "click UIManager/UILevelInfo/Content/ButtonPlay", "wait 1.5");
-        return Object.FindObjectOfType<Board>();
+        Start("seed 1", "wait 1");
+        GameDataManager data = GameDataManager.Instance;
+        data.LevelProgress = Mathf.Max(level, data.LevelProgress);
+        save?.Invoke(data);
+        Run("click UISplash/Panel/ButtonStart", "wait 0.5");
+    }
+
+    // On to that level's info panel.
+    public static void LevelInfo(int level, Action<GameDataManager> save = null)
+    {
+        LevelSelect(level, save);
+        Run("click UISelectLevel/LevelGroup/Level" + level, "wait 0.5");
+    }
+
+    // On into the Play scene of that level, with a repeatable board.
+    public static Board Play(int level, Action<GameDataManager> save = null)
+    {
+        LevelInfo(level, save);
+        Run("click UIManager/UILevelInfo/Content/ButtonPlay", "wait 1.5");
+        return UnityEngine.Object.FindObjectOfType<Board>();
+    }
+
+    public static Node NodeAt(int row, int col)
+    {
+        return Host.NodeAt(UnityEngine.Object.FindObjectOfType<Board>(), row, col);
     }
 
     public static Item ItemAt(int row, int col)
     {
-        return Host.NodeAt(Object.FindObjectOfType<Board>(), row, col).item;
+        return NodeAt(row, col).item;
     }
 }

@@ -1,23 +1,16 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
 // The shipped level texts, read through ConfigReader and LevelLoader.
 public class LevelTests
 {
-    static string ResourcesRoot([CallerFilePath] string here = "")
-    {
-        // the checkout's Resources; with BUILD_ROOT the test assembly lies outside it, so fall back to this file's folder
-        return Host.FindResourcesRoot() ?? Path.GetFullPath(Path.Combine(Path.GetDirectoryName(here), "..", "src", "Assets", "Resources"));
-    }
-
     static LevelLoader NewLoader()
     {
         EngineLoop.Reset();
-        Resources.rootPath = ResourcesRoot();
+        Resources.rootPath = Game.ResourcesRoot;
         var loader = new GameObject("LevelLoader").AddComponent<LevelLoader>();
         Assert.Same(loader, LevelLoader.Instance);
         return loader;
@@ -27,7 +20,7 @@ public class LevelTests
     public void EveryShippedLevelLoadsAndTogetherTheyShowEveryKind()
     {
         var loader = NewLoader();
-        int count = Directory.GetFiles(Path.Combine(ResourcesRoot(), "Levels"), "level_*.txt").Count(f => !f.EndsWith("_hide.txt"));
+        int count = Directory.GetFiles(Path.Combine(Game.ResourcesRoot, "Levels"), "level_*.txt").Count(f => !f.EndsWith("_hide.txt"));
         Assert.InRange(count, 16, 30);
         var targets = new HashSet<TargetType>();
         var items = new HashSet<ItemType>();

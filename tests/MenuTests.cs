@@ -3,6 +3,7 @@ using UnityEngine;
 using Xunit;
 
 // The menu screens through the start: splash, level select, level info with its pre-game items, the store, saving.
+// Level 10 lists all three pre-game items in magic_select.
 public class MenuTests
 {
     const string Info = "UIManager/UILevelInfo/Content/";
@@ -13,22 +14,6 @@ public class MenuTests
     static GameDataManager Data => GameDataManager.Instance;
 
     static bool Called(string call) => AndroidSDKManager.Instance.calls.Contains(call);
-
-    // From the splash to level select with that level progress (raised before the level items are built).
-    static string ToLevelSelect(int progress, params string[] lines)
-    {
-        Game.Start("seed 1", "wait 1");
-        Data.LevelProgress = progress;
-        Game.Run("click UISplash/Panel/ButtonStart", "wait 0.5");
-        return Game.Run(lines);
-    }
-
-    // Level 10 lists all three pre-game items in magic_select.
-    static string Level10Info(params string[] lines)
-    {
-        ToLevelSelect(10, "click UISelectLevel/LevelGroup/Level10", "wait 0.5");
-        return Game.Run(lines);
-    }
 
     [Fact]
     public void ExampleFileGoesFromTheSplashToTheLevelInfoAndIntoPlay()
@@ -74,7 +59,8 @@ public class MenuTests
     [Fact]
     public void LevelSelectListsTheShippedLevelsAndAnOpenOneShowsItsInfo()
     {
-        string select = ToLevelSelect(3, "show");
+        Game.LevelSelect(3);
+        string select = Game.Run("show");
         Assert.Contains("UISelectLevel/LevelGroup/Level3 [on]", select);
         Assert.Contains("UISelectLevel/LevelGroup/Level4 [off]", select);
         Assert.Contains("UISelectLevel/LevelGroup/Level" + Data.totalLevelNum + " [off]", select);
@@ -89,7 +75,8 @@ public class MenuTests
     [Fact]
     public void ALockedLevelDoesNothingWhenClicked()
     {
-        string output = ToLevelSelect(1, "click UISelectLevel/LevelGroup/Level2", "wait 0.5", "show");
+        Game.LevelSelect(1);
+        string output = Game.Run("click UISelectLevel/LevelGroup/Level2", "wait 0.5", "show");
         Assert.Contains("note: the button is off", output);
         Assert.DoesNotContain("UILevelInfo", output);
         Assert.Null(Object.FindObjectOfType<UILevelInfo>());
@@ -98,7 +85,8 @@ public class MenuTests
     [Fact]
     public void LevelInfoShowsTargetsAndItemsThenCloseHidesItAndPlayLoadsThePlayScene()
     {
-        string info = Level10Info("show");
+        Game.LevelInfo(10);
+        string info = Game.Run("show");
         Assert.Contains(Info + "Text \"10\"", info);
         Assert.Equal(2, info.Split(Info + "TargetContainer/TargetItem(Clone)/Text \"15\"").Length - 1);
         foreach (string item in new[] { "ItemColRow", "ItemBomb", "ItemSame" })
@@ -119,10 +107,7 @@ public class MenuTests
     [Fact]
     public void TogglingAPreGameItemTwiceDeselectsIt()
     {
-        Game.Start("wait 1");
-        Data.GameBeforeItemColRowBreaker = 1;
-        Data.LevelProgress = 10;
-        Game.Run("click UISplash/Panel/ButtonStart", "wait 0.5", "click UISelectLevel/LevelGroup/Level10", "wait 0.5");
+        Game.LevelInfo(10, data => data.GameBeforeItemColRowBreaker = 1);
         var selected = Data.tempData.magicSelectList;
 
         string once = Game.Run("click " + Items + "ItemColRow/ImageItem", "show");
@@ -137,7 +122,8 @@ public class MenuTests
     [Fact]
     public void AnItemAtZeroOpensItsPurchaseWhichTakesTheCoins()
     {
-        string offer = Level10Info("click " + Items + "ItemBomb/ImageItem", "show");
+        Game.LevelInfo(10);
+        string offer = Game.Run("click " + Items + "ItemBomb/ImageItem", "show");
         Assert.Contains(Buy + "ItemBomb/Text", offer);
         Assert.DoesNotContain(Buy + "ItemColRow", offer);
         Assert.Contains(Buy + "Price/Text \"" + Price.GameBeforeItemBomb + "\"", offer);
@@ -154,11 +140,8 @@ public class MenuTests
     [Fact]
     public void APurchaseWithTooFewCoinsOpensTheStoreAndTakesNothing()
     {
-        Game.Start("wait 1");
-        Data.CoinCount = Price.GameBeforeItemRainbow - 1;
-        Data.LevelProgress = 10;
-        string output = Game.Run("click UISplash/Panel/ButtonStart", "wait 0.5", "click UISelectLevel/LevelGroup/Level10", "wait 0.5",
-            "click " + Items + "ItemSame/ImageItem", "click " + Buy + "ButtonBuy", "show");
+        Game.LevelInfo(10, data => data.CoinCount = Price.GameBeforeItemRainbow - 1);
+        string output = Game.Run("click " + Items + "ItemSame/ImageItem", "click " + Buy + "ButtonBuy", "show");
         Assert.Contains(Store + "ButtonClose [on]", output);
         Assert.Equal(Price.GameBeforeItemRainbow - 1, Data.CoinCount);
         Assert.Equal(0, Data.GameBeforeItemRainbow);
@@ -167,11 +150,8 @@ public class MenuTests
     [Fact]
     public void StoreShowsTheCoinsSendsAPackToThePhoneAndHasNoFreeCoins()
     {
-        Game.Start("wait 1");
-        Data.CoinCount = 100;
-        Data.LevelProgress = 10;
-        string store = Game.Run("click UISplash/Panel/ButtonStart", "wait 0.5", "click UISelectLevel/LevelGroup/Level10", "wait 0.5",
-            "click " + Items + "ItemColRow/ImageItem", "click " + Buy + "ButtonBuy", "show");
+        Game.LevelInfo(10, data => data.CoinCount = 100);
+        string store = Game.Run("click " + Items + "ItemColRow/ImageItem", "click " + Buy + "ButtonBuy", "show");
         Assert.Contains(Store + "GameObject/Text \"100\"", store);
         Assert.Contains(Store + "NoAds/Button [off]", store);
 
@@ -186,7 +166,8 @@ public class MenuTests
     [Fact]
     public void CoinsProgressAndItemCountsSurviveARestart()
     {
-        Level10Info("click " + Items + "ItemSame/ImageItem", "click " + Buy + "ButtonBuy");
+        Game.LevelInfo(10);
+        Game.Run("click " + Items + "ItemSame/ImageItem", "click " + Buy + "ButtonBuy");
         Host.Start(Host.SaveDir);
         Assert.Equal(1000 - Price.GameBeforeItemRainbow, Data.CoinCount);
         Assert.Equal(1, Data.GameBeforeItemRainbow);

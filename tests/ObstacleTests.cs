@@ -44,7 +44,7 @@ public class ObstacleTests
         Item locked = Game.ItemAt(3, 0);
         Game.Run("swipe 2 2 down", "wait 3");
         Assert.Equal(4, Target(TargetType.Lock));
-        Assert.Null(Host.NodeAt(UnityEngine.Object.FindObjectOfType<Board>(), 3, 0).lockScript);
+        Assert.Null(Game.NodeAt(3, 0).lockScript);
         Assert.True(locked != null && locked.node.i == 3 && locked.node.j == 0);
 
         Item oiled = Game.ItemAt(6, 2), oiled2 = Game.ItemAt(6, 3), twoLayers = Game.ItemAt(6, 1);

@@ -169,12 +169,9 @@ public class SpecialTests
     [Fact]
     public void ChosenPreGameItemsArePlacedOnTheBoardAndTheirCountsDrop()
     {
-        Game.Start("seed 1", "wait 1");
-        Data.LevelProgress = 10;
-        Data.GameBeforeItemColRowBreaker = Data.GameBeforeItemBombBreaker = Data.GameBeforeItemRainbow = 2;
+        Game.LevelInfo(10, data => data.GameBeforeItemColRowBreaker = data.GameBeforeItemBombBreaker = data.GameBeforeItemRainbow = 2);
         const string items = "UIManager/UILevelInfo/Content/SpecialItemContainer/";
-        Game.Run("click UISplash/Panel/ButtonStart", "wait 0.5", "click UISelectLevel/LevelGroup/Level10", "wait 0.5",
-            "click " + items + "ItemColRow/ImageItem", "click " + items + "ItemBomb/ImageItem", "click " + items + "ItemSame/ImageItem",
+        Game.Run("click " + items + "ItemColRow/ImageItem", "click " + items + "ItemBomb/ImageItem", "click " + items + "ItemSame/ImageItem",
             "click UIManager/UILevelInfo/Content/ButtonPlay", "wait 1");
         board = UnityEngine.Object.FindObjectOfType<Board>();
         Assert.Single(Items(it => it.IsColOrRowBreaker()));

@@ -12,7 +12,7 @@ public class TutorialTests
 
     static string Layer(int row, int col)
     {
-        return LayerMask.LayerToName(Host.NodeAt(Object.FindObjectOfType<Board>(), row, col).gameObject.layer);
+        return LayerMask.LayerToName(Game.NodeAt(row, col).gameObject.layer);
     }
 
     // Level 2: dims the screen, raises the help_screen nodes, shows help_line, moves the hand from (3,3) to (4,3);
@@ -65,12 +65,7 @@ public class TutorialTests
     [Fact]
     public void BoosterHelpGivesTheBoosterAndClosesAfterItsTapOnTheTarget()
     {
-        Game.Start("seed 1", "wait 1");
-        GameDataManager.Instance.LevelProgress = 7;
-        GameDataManager.Instance.SingleBoosterCount = 0;
-        Game.Run("click UISplash/Panel/ButtonStart", "wait 0.5", "click UISelectLevel/LevelGroup/Level7", "wait 0.5",
-            "click UIManager/UILevelInfo/Content/ButtonPlay", "wait 1.5");
-        Board board = Object.FindObjectOfType<Board>();
+        Board board = Game.Play(7, data => data.SingleBoosterCount = 0);
         UINewbieHelp help = board.newbieHelpUI;
         Transform hammer = board.boosterUI.transform.Find("BoosterSingle");
 

@@ -8,13 +8,7 @@ namespace DG.Tweening
     {
         public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration)
         {
-            float from = 0f;
-            return new Tweener(target, duration, () => from = target.color.a, e =>
-            {
-                Color c = target.color;
-                c.a = from + (endValue - from) * e;
-                target.color = c;
-            });
+            return Tweener.ToAlpha(target, () => target.color, c => target.color = c, endValue, duration);
         }
     }
 }

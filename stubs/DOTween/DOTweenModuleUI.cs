@@ -19,20 +19,12 @@ namespace DG.Tweening
 
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
         {
-            float from = 0f;
-            return new Tweener(target, duration, () => from = target.alpha,
-                e => target.alpha = from + (endValue - from) * e);
+            return Tweener.To(target, () => target.alpha, a => target.alpha = a, endValue, duration);
         }
 
         private static Tweener FadeGraphic(Graphic target, float endValue, float duration)
         {
-            float from = 0f;
-            return new Tweener(target, duration, () => from = target.color.a, e =>
-            {
-                Color c = target.color;
-                c.a = from + (endValue - from) * e;
-                target.color = c;
-            });
+            return Tweener.ToAlpha(target, () => target.color, c => target.color = c, endValue, duration);
         }
     }
 }

@@ -11,45 +11,27 @@ namespace DG.Tweening
     {
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
         {
-            Vector3 from = Vector3.zero;
-            return new Tweener(target, duration, () => from = target.position,
-                e => target.position = Lerp(from, endValue, e));
+            return Tweener.To(target, () => target.position, v => target.position = v, endValue, duration);
         }
 
         public static Tweener DOMoveY(this Transform target, float endValue, float duration)
         {
-            float from = 0;
-            return new Tweener(target, duration, () => from = target.position.y, e =>
-            {
-                Vector3 p = target.position;
-                p.y = from + (endValue - from) * e;
-                target.position = p;
-            });
+            return Tweener.To(target, () => target.position.y, y => target.position = WithY(target.position, y), endValue, duration);
         }
 
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
         {
-            Vector3 from = Vector3.zero;
-            return new Tweener(target, duration, () => from = target.localPosition,
-                e => target.localPosition = Lerp(from, endValue, e));
+            return Tweener.To(target, () => target.localPosition, v => target.localPosition = v, endValue, duration);
         }
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
         {
-            float from = 0;
-            return new Tweener(target, duration, () => from = target.localPosition.y, e =>
-            {
-                Vector3 p = target.localPosition;
-                p.y = from + (endValue - from) * e;
-                target.localPosition = p;
-            });
+            return Tweener.To(target, () => target.localPosition.y, y => target.localPosition = WithY(target.localPosition, y), endValue, duration);
         }
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
         {
-            Vector3 from = Vector3.zero;
-            return new Tweener(target, duration, () => from = target.localScale,
-                e => target.localScale = Lerp(from, endValue, e));
+            return Tweener.To(target, () => target.localScale, v => target.localScale = v, endValue, duration);
         }
 
         public static Tweener DOScale(this Transform target, float endValue, float duration)
@@ -131,9 +113,15 @@ namespace DG.Tweening
                 e => target.localScale = from + ShakeRandom.At(offsets, e), Ease.Linear);
         }
 
-        internal static Vector3 Lerp(Vector3 from, Vector3 to, float t)
+        private static Vector3 Lerp(Vector3 from, Vector3 to, float t)
         {
             return from + (to - from) * t;
+        }
+
+        private static Vector3 WithY(Vector3 v, float y)
+        {
+            v.y = y;
+            return v;
         }
 
         private static float ShortAngle(float from, float to)

@@ -47,7 +47,7 @@ namespace UnityEngine
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
-            if (owner == null || !owner.gameObject.IsLiveActive)
+            if (owner == null || !owner.gameObject.activeInHierarchy)
             {
                 Debug.EngineError($"Coroutine couldn't be started because the the game object '{(owner == null ? "null" : owner.name)}' is inactive!");
                 return null;
@@ -64,7 +64,7 @@ namespace UnityEngine
         {
             while (!c.m_Done)
             {
-                if (c.m_Stack.Count == 0) { Finish(c); return; }
+                if (c.m_Stack.Count == 0) { End(c, true); return; }
                 var top = c.m_Stack.Peek();
                 bool moved;
                 try
@@ -74,7 +74,7 @@ namespace UnityEngine
                 catch (Exception e)
                 {
                     Debug.ReportException(e, $"coroutine of {c.m_Owner.GetType().Name} on '{c.m_Owner.gameObject?.name}'");
-                    Finish(c);
+                    End(c, true);
                     return;
                 }
                 if (c.m_Done) return;
@@ -116,7 +116,9 @@ namespace UnityEngine
             c.m_ResumeFrame = Time.s_FrameCount + 1;
         }
 
-        static void Finish(Coroutine c)
+        /// <summary>Ends the coroutine. When it ran to its end, whoever waits on it goes on at once; when it was stopped
+        /// from outside (killed), they go on next frame.</summary>
+        static void End(Coroutine c, bool finished)
         {
             if (c.m_Done) return;
             c.m_Done = true;
@@ -127,24 +129,13 @@ namespace UnityEngine
             {
                 if (w.m_Done || w.m_WaitFor != c) continue;
                 w.m_WaitFor = null;
-                if (Alive(w)) Advance(w);
-                else Kill(w);
+                if (!finished) NextFrame(w);
+                else if (Alive(w)) Advance(w);
+                else End(w, false);
             }
         }
 
-        /// <summary>Stopped from outside: whoever waits on it goes on next frame.</summary>
-        static void Kill(Coroutine c)
-        {
-            if (c.m_Done) return;
-            c.m_Done = true;
-            var waiters = c.m_Waiters;
-            c.m_Waiters = null;
-            if (waiters == null) return;
-            foreach (var w in waiters)
-                if (!w.m_Done && w.m_WaitFor == c) { w.m_WaitFor = null; NextFrame(w); }
-        }
-
-        static bool Alive(Coroutine c) => !c.m_Owner.m_Destroyed && c.m_Owner.gameObject.IsLiveActive;
+        static bool Alive(Coroutine c) => !c.m_Owner.m_Destroyed && c.m_Owner.gameObject.activeInHierarchy;
 
         static bool Ready(Coroutine c)
         {
@@ -162,7 +153,7 @@ namespace UnityEngine
             foreach (var c in s_All.ToArray())
             {
                 if (c.m_Done) continue;
-                if (!Alive(c)) { Kill(c); continue; }
+                if (!Alive(c)) { End(c, false); continue; }
                 if (Ready(c)) Advance(c);
             }
             s_All.RemoveAll(c => c.m_Done);
@@ -177,7 +168,7 @@ namespace UnityEngine
                 foreach (var c in s_All.ToArray())
                 {
                     if (c.m_Done || c.m_Wait != Coroutine.Wait.EndOfFrame) continue;
-                    if (!Alive(c)) { Kill(c); continue; }
+                    if (!Alive(c)) { End(c, false); continue; }
                     if (Time.s_FrameCount >= c.m_ResumeFrame) Advance(c);
                 }
             }
@@ -188,7 +179,7 @@ namespace UnityEngine
         internal static void StopAll(MonoBehaviour owner)
         {
             foreach (var c in s_All)
-                if (c.m_Owner == owner && !c.m_Done) Kill(c);
+                if (c.m_Owner == owner && !c.m_Done) End(c, false);
         }
     }
 }

@@ -189,7 +189,7 @@ namespace UnityEngine
             return list;
         }
 
-        static bool Runnable(MonoBehaviour mb) => !mb.m_Destroyed && mb.m_Enabled && mb.m_Awoken && mb.m_GameObject.IsLiveActive;
+        static bool Runnable(MonoBehaviour mb) => !mb.m_Destroyed && mb.m_Enabled && mb.m_Awoken && mb.m_GameObject.activeInHierarchy;
 
         static void EnsureStarted(MonoBehaviour mb)
         {
@@ -201,11 +201,11 @@ namespace UnityEngine
         // ---------------------------------------------------------------- activation
 
         /// <summary>Call after a change that may have changed whether go (and its subtree) is live and active.</summary>
-        internal static void ActivityChanged(GameObject go, bool wasLiveActive)
+        internal static void ActivityChanged(GameObject go, bool wasActiveInHierarchy)
         {
-            bool now = go.IsLiveActive;
-            if (!wasLiveActive && now) Activate(go);
-            else if (wasLiveActive && !now) Deactivate(go);
+            bool now = go.activeInHierarchy;
+            if (!wasActiveInHierarchy && now) Activate(go);
+            else if (wasActiveInHierarchy && !now) Deactivate(go);
         }
 
         /// <summary>Awake (first time) and OnEnable for the active MonoBehaviours of the subtree.</summary>
@@ -220,17 +220,27 @@ namespace UnityEngine
 
         static void AwakeAndEnable(MonoBehaviour mb)
         {
-            if (mb.m_Destroyed || !mb.m_GameObject.IsLiveActive) return;
+            if (mb.m_Destroyed || !mb.m_GameObject.activeInHierarchy) return;
             if (!mb.m_Awoken)
             {
                 mb.m_Awoken = true;
                 CallMessage(mb, "Awake");
             }
-            if (mb.m_Enabled && !mb.m_OnEnableCalled && !mb.m_Destroyed && mb.m_GameObject.IsLiveActive)
-            {
-                mb.m_OnEnableCalled = true;
-                CallMessage(mb, "OnEnable");
-            }
+            if (mb.m_Enabled && !mb.m_Destroyed && mb.m_GameObject.activeInHierarchy) SendOnEnable(mb);
+        }
+
+        static void SendOnEnable(MonoBehaviour mb)
+        {
+            if (mb.m_OnEnableCalled) return;
+            mb.m_OnEnableCalled = true;
+            CallMessage(mb, "OnEnable");
+        }
+
+        static void SendOnDisable(MonoBehaviour mb)
+        {
+            if (!mb.m_OnEnableCalled) return;
+            mb.m_OnEnableCalled = false;
+            CallMessage(mb, "OnDisable");
         }
 
         static void Deactivate(GameObject root)
@@ -241,33 +251,21 @@ namespace UnityEngine
                 foreach (var c in go.m_Components.ToArray())
                     if (c is MonoBehaviour mb)
                     {
-                        if (mb.m_OnEnableCalled)
-                        {
-                            mb.m_OnEnableCalled = false;
-                            CallMessage(mb, "OnDisable");
-                        }
+                        SendOnDisable(mb);
                         CoroutineRunner.StopAll(mb);
                     }
         }
 
         internal static void ComponentAdded(Component c)
         {
-            if (c is MonoBehaviour mb && c.m_GameObject.IsLiveActive) AwakeAndEnable(mb);
+            if (c is MonoBehaviour mb && c.m_GameObject.activeInHierarchy) AwakeAndEnable(mb);
         }
 
         internal static void EnabledChanged(MonoBehaviour mb)
         {
-            if (mb.m_Destroyed || !mb.m_Awoken || !mb.m_GameObject.IsLiveActive) return;
-            if (mb.m_Enabled && !mb.m_OnEnableCalled)
-            {
-                mb.m_OnEnableCalled = true;
-                CallMessage(mb, "OnEnable");
-            }
-            else if (!mb.m_Enabled && mb.m_OnEnableCalled)
-            {
-                mb.m_OnEnableCalled = false;
-                CallMessage(mb, "OnDisable");
-            }
+            if (mb.m_Destroyed || !mb.m_Awoken || !mb.m_GameObject.activeInHierarchy) return;
+            if (mb.m_Enabled) SendOnEnable(mb);
+            else SendOnDisable(mb);
         }
 
         // ---------------------------------------------------------------- messages
@@ -429,11 +427,7 @@ namespace UnityEngine
 
         static void SendDestroyMessages(MonoBehaviour mb)
         {
-            if (mb.m_OnEnableCalled)
-            {
-                mb.m_OnEnableCalled = false;
-                CallMessage(mb, "OnDisable");
-            }
+            SendOnDisable(mb);
             CoroutineRunner.StopAll(mb);
             if (mb.m_Awoken) CallMessage(mb, "OnDestroy");
         }

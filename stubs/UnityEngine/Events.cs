@@ -31,7 +31,7 @@ namespace UnityEngine.Events
             foreach (var call in m_PersistentCalls.ToArray())
             {
                 if (call.target == null) continue;
-                var m = FindMethod(call.target.GetType(), call.methodName, call.hasArgument ? 1 : 0);
+                var m = EngineLoop.FindMethod(call.target.GetType(), call.methodName, call.hasArgument ? 1 : 0);
                 if (m == null)
                 {
                     Debug.EngineError($"UnityEvent: no method {call.methodName} on {call.target.GetType().Name}");
@@ -51,14 +51,6 @@ namespace UnityEngine.Events
                 try { m.Invoke(call.target, args); }
                 catch (TargetInvocationException e) when (e.InnerException != null) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
             }
-        }
-
-        internal static MethodInfo FindMethod(Type type, string name, int argCount)
-        {
-            for (var t = type; t != null && t != typeof(object); t = t.BaseType)
-                foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (m.Name == name && m.GetParameters().Length == argCount) return m;
-            return null;
         }
     }
 

@@ -48,7 +48,8 @@ namespace UnityEngine
 
         public bool activeSelf => m_ActiveSelf;
 
-        /// <summary>Active itself and all parents, and part of the scene (templates from Resources are not).</summary>
+        /// <summary>Active itself and all parents, part of the scene (templates from Resources are not) and not destroyed:
+        /// Awake/Update/coroutines run.</summary>
         public bool activeInHierarchy => !m_Destroyed && ActiveChain && !IsAsset;
 
         internal bool ActiveChain
@@ -63,13 +64,10 @@ namespace UnityEngine
 
         internal bool IsAsset => m_Transform.root.m_GameObject.m_IsAsset;
 
-        /// <summary>In the scene, active in hierarchy and not destroyed: Awake/Update/coroutines run.</summary>
-        internal bool IsLiveActive => !m_Destroyed && ActiveChain && !IsAsset;
-
         public void SetActive(bool value)
         {
             if (m_Destroyed || m_ActiveSelf == value) return;
-            bool before = IsLiveActive;
+            bool before = activeInHierarchy;
             m_ActiveSelf = value;
             EngineLoop.ActivityChanged(this, before);
         }

@@ -19,7 +19,7 @@ namespace UnityEngine
             typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(Transform), typeof(object),
         };
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldSpace, Vector3? position, Quaternion? rotation)
+        internal static Object Instantiate(Object original, Transform parent, Vector3? position, Quaternion? rotation)
         {
             if (ReferenceEquals(original, null) || original.m_Destroyed)
                 throw new ArgumentException("The Object you want to instantiate is null.");
@@ -37,24 +37,14 @@ namespace UnityEngine
             var t = clone.m_Transform;
             if (parent != null && !parent.m_Destroyed)
             {
+                // keep the template's local values (Unity's Instantiate(original, parent))
                 t.m_Parent = parent;
                 parent.m_Children.Add(t);
-                if (!worldSpace || position.HasValue)
-                {
-                    // keep the template's local values (Unity's Instantiate(original, parent))
-                }
-                else
-                {
-                    // instantiateInWorldSpace: the template's local values are its world values
-                    var wp = t.m_LocalPosition; var wr = t.m_LocalRotation;
-                    t.position = wp;
-                    t.rotation = wr;
-                }
             }
             if (position.HasValue) t.position = position.Value;
             if (rotation.HasValue) t.rotation = rotation.Value;
             EngineLoop.BecameRootIfRoot(clone);
-            if (clone.IsLiveActive) EngineLoop.Activate(clone);
+            if (clone.activeInHierarchy) EngineLoop.Activate(clone);
             return map[original];
         }
 
@@ -114,10 +104,10 @@ namespace UnityEngine
         internal static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth = 0)
         {
             foreach (var f in FieldsOf(src.GetType()))
-                f.SetValue(dst, CopyValue(f.GetValue(src), f.FieldType, map, depth));
+                f.SetValue(dst, CopyValue(f.GetValue(src), map, depth));
         }
 
-        static object CopyValue(object v, Type declared, Dictionary<Object, Object> map, int depth)
+        static object CopyValue(object v, Dictionary<Object, Object> map, int depth)
         {
             switch (v)
             {
@@ -139,7 +129,7 @@ namespace UnityEngine
             {
                 var et = type.GetElementType();
                 var copy = Array.CreateInstance(et, arr.Length);
-                for (int i = 0; i < arr.Length; i++) copy.SetValue(CopyValue(arr.GetValue(i), et, map, depth + 1), i);
+                for (int i = 0; i < arr.Length; i++) copy.SetValue(CopyValue(arr.GetValue(i), map, depth + 1), i);
                 return copy;
             }
             if (type.IsGenericType)
@@ -147,9 +137,8 @@ namespace UnityEngine
                 var gd = type.GetGenericTypeDefinition();
                 if (gd == typeof(List<>))
                 {
-                    var et = type.GetGenericArguments()[0];
                     var copy = (IList)Activator.CreateInstance(type);
-                    foreach (var e in (IList)v) copy.Add(CopyValue(e, et, map, depth + 1));
+                    foreach (var e in (IList)v) copy.Add(CopyValue(e, map, depth + 1));
                     return copy;
                 }
                 if (gd == typeof(Dictionary<,>) || gd == typeof(HashSet<>) || gd == typeof(Queue<>))
@@ -162,11 +151,10 @@ namespace UnityEngine
             {
                 // structs of plain values are copied by assignment; structs holding references get their fields mapped
                 if (!IsSerializableType(type) || type.Namespace == "UnityEngine" || type.Namespace == "System") return v;
-                object boxed = v;
-                object copy = boxed;
+                // (v is a fresh box of the field's value, so its fields can be set in place)
                 foreach (var f in FieldsOf(type))
-                    if (!f.FieldType.IsPrimitive) f.SetValue(copy, CopyValue(f.GetValue(boxed), f.FieldType, map, depth + 1));
-                return copy;
+                    if (!f.FieldType.IsPrimitive) f.SetValue(v, CopyValue(f.GetValue(v), map, depth + 1));
+                return v;
             }
             if (IsSerializableType(type) && type.GetConstructor(Type.EmptyTypes) != null && !(v is IEnumerable) && type.Namespace != "System")
             {

@@ -48,12 +48,11 @@ namespace UnityEngine.SceneManagement
             {
                 var template = Resources.LoadTemplate(path);
                 var root = Cloner.CloneHierarchy(template, new Dictionary<Object, Object>());
-                root.name = template.name;
                 EngineLoop.BecameRootIfRoot(root);
                 roots.Add(root);
             }
             foreach (var root in roots)
-                if (root.IsLiveActive) EngineLoop.Activate(root);
+                if (root.activeInHierarchy) EngineLoop.Activate(root);
             sceneLoaded?.Invoke(scene, mode);
         }
 

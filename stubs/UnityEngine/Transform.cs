@@ -54,7 +54,7 @@ namespace UnityEngine
                 if (t == this) { Debug.EngineError("SetParent: cannot make a Transform its own descendant"); return; }
             Vector3 wp = position; Quaternion wr = rotation; Vector3 ws = lossyScale;
             var go = m_GameObject;
-            bool before = go.IsLiveActive;
+            bool before = go.activeInHierarchy;
             if (m_Parent != null) m_Parent.m_Children.Remove(this);
             m_Parent = p;
             if (p != null) p.m_Children.Add(this);

@@ -54,7 +54,6 @@ public class Item : MonoBehaviour
     private int layer;
     private int timebomb;
     private int cakePart;
-    private int cakeIndex = -1;
     private SpriteRenderer timerRenderer;
 
     private float dropSpeed;
@@ -152,7 +151,7 @@ public class Item : MonoBehaviour
         board = owner.board;
         originType = requested;
 
-        ItemType t = requested;
+        ItemType t = RandomizedType(requested);
         int dataColor = data != null && data.type == requested ? data.color : -1;
         int dataLayer = data != null && data.type == requested ? data.layerNumber : -1;
         int c = 0;
@@ -160,12 +159,6 @@ public class Item : MonoBehaviour
 
         switch (requested)
         {
-            case ItemType.CookieRandom:
-                t = RandomCookieType();
-                break;
-            case ItemType.EggRandom:
-                t = ItemType.Egg1 + (RandomColor() - 1);
-                break;
             case ItemType.Timebomb:
                 if (dataColor >= 1 && dataColor <= 6)
                 {
@@ -196,7 +189,6 @@ public class Item : MonoBehaviour
         if (requested == ItemType.Cake && data != null && data.type == ItemType.Cake)
         {
             cakePart = data.cakePart;
-            cakeIndex = data.cakeIndex;
         }
 
         type = t;
@@ -386,14 +378,7 @@ public class Item : MonoBehaviour
 
     public void ChangeType(ItemType t)
     {
-        if (t == ItemType.CookieRandom)
-        {
-            t = RandomCookieType();
-        }
-        else if (t == ItemType.EggRandom)
-        {
-            t = ItemType.Egg1 + (RandomColor() - 1);
-        }
+        t = RandomizedType(t);
         if (t >= ItemType.Chocolate1Layer && t <= ItemType.Chocolate6Layer)
         {
             layer = t - ItemType.Chocolate1Layer + 1;
@@ -549,14 +534,23 @@ public class Item : MonoBehaviour
         return Mathf.Clamp(count, 1, 6);
     }
 
-    private static int RandomColor()
+    internal static int RandomColor()
     {
         return Random.Range(1, ColorCount() + 1);
     }
 
-    private static ItemType RandomCookieType()
+    // CookieRandom、EggRandom 换成随机颜色的饼干、蛋
+    private static ItemType RandomizedType(ItemType t)
     {
-        return ItemType.Cookie1 + (RandomColor() - 1);
+        if (t == ItemType.CookieRandom)
+        {
+            return ItemType.Cookie1 + (RandomColor() - 1);
+        }
+        if (t == ItemType.EggRandom)
+        {
+            return ItemType.Egg1 + (RandomColor() - 1);
+        }
+        return t;
     }
 
     #endregion
@@ -1276,11 +1270,11 @@ public class Item : MonoBehaviour
         }
         if (IsCake())
         {
-            // 蛋糕块只在四块都剩一层时一起爆炸（Board.DestroyCake / CakeExplosion）
+            // 蛋糕块只在四块都剩一层时一起爆炸（Board.DestroyCake 数四块 / CakeExplosion）
             if (layer > 1)
             {
                 layerNumber = layer - 1;
-                if (layer == 1 && CakeComplete())
+                if (layer == 1)
                 {
                     Board.DestroyCake(this);
                 }
@@ -1305,19 +1299,6 @@ public class Item : MonoBehaviour
             return ItemType.None;
         }
         return hidden;
-    }
-
-    private bool CakeComplete()
-    {
-        int count = 0;
-        foreach (Node n in Board.nodes)
-        {
-            if (n != null && n.item != null && n.item.IsCake() && n.item.cakeIndex == cakeIndex && n.item.layer == 1)
-            {
-                count++;
-            }
-        }
-        return count >= 4;
     }
 
     private bool BoardHasCookie()
@@ -1432,6 +1413,21 @@ public class Item : MonoBehaviour
 
     private void Remove()
     {
+        Detach();
+        Object.Destroy(gameObject);
+    }
+
+    private void OnDestroy()
+    {
+        if (board != null)
+        {
+            Detach();
+        }
+    }
+
+    // 从格子、Board 的消除列表和掉落计数里拿掉
+    private void Detach()
+    {
         if (node != null && node.item == this)
         {
             node.item = null;
@@ -1442,21 +1438,6 @@ public class Item : MonoBehaviour
             b.listDestroyingItem.Remove(this);
         }
         CountDrop(false);
-        Object.Destroy(gameObject);
-    }
-
-    private void OnDestroy()
-    {
-        if (board == null)
-        {
-            return;
-        }
-        board.listDestroyingItem.Remove(this);
-        CountDrop(false);
-        if (node != null && node.item == this)
-        {
-            node.item = null;
-        }
     }
 
     private void PlayDestroyEffect(Vector3 position)

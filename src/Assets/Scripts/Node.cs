@@ -204,8 +204,7 @@ public class Node : MonoBehaviour
         // 比例里的特效只代表种类（Cookie1RowBreaker 等），颜色随机
         if (item.IsBreaker())
         {
-            int count = Mathf.Clamp(LevelLoader.Instance.ColorCount, 1, 6);
-            item.ChangeColor(Random.Range(1, count + 1));
+            item.ChangeColor(Item.RandomColor());
         }
         if (timer > 0 && item.IsTimebomb())
         {
@@ -430,21 +429,7 @@ public class Node : MonoBehaviour
     /// </summary>
     public List<Item> FindMatches(FindDirection direction = FindDirection.None, int matches = 3)
     {
-        List<Item> result = new List<Item>();
-        if (direction == FindDirection.None)
-        {
-            List<Item> row = Run(true, MatchFilter.Any);
-            if (row.Count >= matches)
-            {
-                result.AddRange(row);
-            }
-        }
-        List<Item> column = Run(false, MatchFilter.Any);
-        if (column.Count >= matches)
-        {
-            AddNew(result, column);
-        }
-        return result;
+        return Lines(direction == FindDirection.None, matches, MatchFilter.Any);
     }
 
     /// <summary>
@@ -488,19 +473,25 @@ public class Node : MonoBehaviour
     /// </summary>
     public List<Item> GetMatchesNormal()
     {
-        List<Item> row = Run(true, MatchFilter.Normal);
-        List<Item> column = Run(false, MatchFilter.Normal);
-        List<Item> result = null;
-        if (row.Count >= 3)
+        List<Item> result = Lines(true, 3, MatchFilter.Normal);
+        return result.Count > 0 ? result : null;
+    }
+
+    // 经过这个格子的横线（withRow 时）和竖线里至少 matches 个的，合在一起
+    private List<Item> Lines(bool withRow, int matches, MatchFilter filter)
+    {
+        List<Item> result = new List<Item>();
+        if (withRow)
         {
-            result = new List<Item>(row);
-        }
-        if (column.Count >= 3)
-        {
-            if (result == null)
+            List<Item> row = Run(true, filter);
+            if (row.Count >= matches)
             {
-                result = new List<Item>();
+                result.AddRange(row);
             }
+        }
+        List<Item> column = Run(false, filter);
+        if (column.Count >= matches)
+        {
             AddNew(result, column);
         }
         return result;

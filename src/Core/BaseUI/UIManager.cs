@@ -15,8 +15,8 @@ public class UIManager : MonoBehaviour
 
     private Dictionary<UIType, GameObject> panelDict = new Dictionary<UIType, GameObject>();
 
-    // 已不再管理、正在自己收尾的界面（它们销毁时还会调用一次 HidePanel）
-    private Dictionary<UIType, List<GameObject>> closingPanelDict = new Dictionary<UIType, List<GameObject>>();
+    // 已不再管理、正在自己收尾的界面个数（它们销毁时还会调用一次 HidePanel）
+    private Dictionary<UIType, int> closingPanelCount = new Dictionary<UIType, int>();
 
     private void Awake()
     {
@@ -48,18 +48,13 @@ public class UIManager : MonoBehaviour
     /// </summary>
     public void HidePanel(UIType type, bool destroy)
     {
-        List<GameObject> closingList;
-        if (!closingPanelDict.TryGetValue(type, out closingList))
-        {
-            closingList = new List<GameObject>();
-            closingPanelDict.Add(type, closingList);
-        }
+        int closingCount;
+        closingPanelCount.TryGetValue(type, out closingCount);
 
-        if (destroy && closingList.Count > 0)
+        if (destroy && closingCount > 0)
         {
             // 收尾中的界面销毁了：不影响之后新打开的同类界面
-            int index = closingList.FindIndex(go => go == null || !go.activeSelf);
-            closingList.RemoveAt(index >= 0 ? index : 0);
+            closingPanelCount[type] = closingCount - 1;
             return;
         }
 
@@ -80,7 +75,7 @@ public class UIManager : MonoBehaviour
         }
         else
         {
-            closingList.Add(panel);
+            closingPanelCount[type] = closingCount + 1;
         }
     }
 }

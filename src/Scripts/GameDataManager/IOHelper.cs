@@ -17,11 +17,6 @@ public static class IOHelper
 
     public static void SetData(string filePath, object data)
     {
-        string dir = Path.GetDirectoryName(filePath);
-        if (!string.IsNullOrEmpty(dir))
-        {
-            CreateDirectory(dir);
-        }
         File.WriteAllText(filePath, JsonConvert.SerializeObject(data, Formatting.Indented));
     }
 

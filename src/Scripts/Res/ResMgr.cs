@@ -41,20 +41,31 @@ public class ResMgr : MonoBehaviour
     }
 
     /// <summary>
+    /// 缓存里的资源；不限类型加载（预加载）的资源也能用于指定类型的请求
+    /// </summary>
+    private bool TryGetCached(string path, Type type, out UnityEngine.Object asset)
+    {
+        if (assetCache.TryGetValue(CacheKey(path, type), out asset) && asset != null)
+        {
+            return true;
+        }
+        return type != null && assetCache.TryGetValue(path, out asset) && asset != null && type.IsInstanceOfType(asset);
+    }
+
+    /// <summary>
     /// 同步加载，type 为空时不限类型
     /// </summary>
     public UnityEngine.Object LoadAssetSync(string path, Type type = null)
     {
-        string key = CacheKey(path, type);
         UnityEngine.Object asset;
-        if (assetCache.TryGetValue(key, out asset) && asset != null)
+        if (TryGetCached(path, type, out asset))
         {
             return asset;
         }
         asset = Load(path, type);
         if (asset != null)
         {
-            assetCache[key] = asset;
+            assetCache[CacheKey(path, type)] = asset;
         }
         return asset;
     }
@@ -76,7 +87,7 @@ public class ResMgr : MonoBehaviour
         {
             asset = LoadAssetSync(path, type);
         }
-        else if (!assetCache.TryGetValue(CacheKey(path, type), out asset) || asset == null)
+        else if (!TryGetCached(path, type, out asset))
         {
             asset = Load(path, type);
         }

@@ -69,22 +69,8 @@ public partial class Board : MonoBehaviour
     bool inBreakerEffect;
     public bool inBigCross;
 
-    // items on the board that are still falling
-    public int DroppingItem
-    {
-        get
-        {
-            int count = 0;
-            foreach (Node n in nodes)
-            {
-                if (n != null && n.item != null && n.item.dropping)
-                {
-                    count++;
-                }
-            }
-            return count;
-        }
-    }
+    // items that are still falling (Item.Drop adds them to the list, the drop's end removes them)
+    public int DroppingItem => DroppingItemList.Count;
 
     // items whose destruction has started and not ended (destroyed objects drop out of the list)
     public int DestroyingItem
@@ -224,7 +210,8 @@ public partial class Board : MonoBehaviour
         }
         if (lastState == GameState.GameFailed && state == GameState.WaitUserSwap)
         {
-            // moves or time bought: the failing tails (time up) may have left matchCount raised
+            // moves or time bought: the failure left matchCount off balance (the time-up tail keeps its count,
+            // OnLevelFailed, called from MissionResultCheck outside a tail, takes one)
             matchCount = 0;
         }
         lastState = state;
@@ -638,8 +625,6 @@ public partial class Board : MonoBehaviour
         item1.lastDropOverTime = Time.time;
         item2.lastDropOverTime = Time.time;
         UpdateTimebomb();
-        StopHintAnim();
-        playingHintAnim = false;
         matchCount = 0;
     }
 
