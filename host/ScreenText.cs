@@ -47,6 +47,15 @@ public static class ScreenText
                 + " | pre-game col/row " + data.GameBeforeItemColRowBreaker + ", bomb " + data.GameBeforeItemBombBreaker
                 + ", rainbow " + data.GameBeforeItemRainbow);
         }
+
+        // the music source's clip (and a clip it played once, as the win and fail panels do), and the sound switch
+        AudioManager audio = AudioManager.Instance;
+        if (audio != null && audio.audioSourceBGM != null)
+        {
+            AudioSource bgm = audio.audioSourceBGM;
+            sb.AppendLine("music " + (bgm.clip != null ? bgm.clip.name : "none") + (bgm.isPlaying ? " playing" : " paused")
+                + (bgm.lastOneShot != null ? ", once " + bgm.lastOneShot.name : "") + " | sound " + (audio.soundOff ? "off" : "on"));
+        }
         return sb.ToString();
     }
 

@@ -18,8 +18,21 @@ public class MenuTests
     [Fact]
     public void ExampleFileGoesFromTheSplashToTheLevelInfoAndIntoPlay()
     {
-        Game.Start();
-        string output = Game.Run(File.ReadAllLines("host/example.txt"));
+        // the game's own exceptions and errors are printed to standard error
+        TextWriter stderr = System.Console.Error;
+        var errors = new StringWriter();
+        System.Console.SetError(errors);
+        string output;
+        try
+        {
+            Game.Start();
+            output = Game.Run(File.ReadAllLines("host/example.txt"));
+        }
+        finally
+        {
+            System.Console.SetError(stderr);
+        }
+        Assert.Equal("", errors.ToString());
         Assert.DoesNotContain("error", output);
         int splash = output.IndexOf("scene: Splash"), info = output.IndexOf(Info + "ButtonPlay [on]"), play = output.IndexOf("scene: Play");
         Assert.True(splash >= 0 && info > splash && play > info, output);
@@ -44,7 +57,9 @@ public class MenuTests
     [Fact]
     public void SplashTogglesMusicAndSoundPassesEscapeToThePhoneAndATapStarts()
     {
-        Game.Start("wait 1", "click UISplash/Panel/TopBar/ButtonMusicOn", "click UISplash/Panel/TopBar/ButtonSoundOn");
+        Assert.Contains("music music_menu playing | sound on", Game.Start("wait 1", "show"));
+        string off = Game.Run("click UISplash/Panel/TopBar/ButtonMusicOn", "click UISplash/Panel/TopBar/ButtonSoundOn", "show");
+        Assert.Contains("music music_menu paused | sound off", off);
         Assert.True(AudioManager.Instance.bgmOff);
         Assert.True(AudioManager.Instance.soundOff);
         Game.Run("click UISplash/Panel/TopBar/ButtonMusicOn", "click UISplash/Panel/TopBar/ButtonSoundOn");

@@ -85,6 +85,7 @@ public class PlayTests
         string won = Game.Run("wait 20", "show");
         Assert.Equal(GameState.GameWin, board.state);
         Assert.Contains("UI/UIWin/Content/ButtonNext [on]", won);
+        Assert.Contains("music music_gaming paused, once music_succ | sound on", won);
         Assert.Equal(2, GameDataManager.Instance.LevelProgress);
         // the bonus pays a coin for each special item it fires (the top panel counts them), the win panel CoinAward.LevelFinish
         int bonus = int.Parse(EngineLoop.FindByPath("UI/UITop/Content/Coin/Text").GetComponent<Text>().text) - coins;

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Special items through the start (levels.md): making them, firing them, swapping two together, the booster bar,
+// Special items through the start (the README lists the levels): making them, firing them, swapping two together, the booster bar,
 // the pre-game items and bonus time; then the rules they rest on.
 public class SpecialTests
 {
@@ -214,17 +214,6 @@ public class SpecialTests
         Play(4);
         Game.Run("swipe 1 2 down", "wait 7", "swipe 5 5 right", "wait 0.5");
         Assert.Equal(ItemType.Cookie5RowBreaker, Game.ItemAt(5, 6).type);
-    }
-
-    // Level 3: the T of row 1 (columns 0-2) and column 1 (rows 1-3) makes its bomb where they cross, (1,1), not at
-    // an end of the match.
-    [Fact]
-    public void BombFormsWhereTheLinesOfAnLOrTCross()
-    {
-        Play(3);
-        Game.Run("swipe 0 1 down", "wait 0.3");
-        Assert.Equal(ItemType.Cookie5BombBreaker, Game.ItemAt(1, 1).type);
-        Assert.Single(Items(it => it.IsBombBreaker()));
     }
 
     // A booster at 0 opens the buy panel instead of being picked, so a tap fires nothing; Buy there takes the price

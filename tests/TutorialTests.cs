@@ -105,4 +105,21 @@ public class TutorialTests
         Assert.Equal("Default", Layer(5, 3));
         Assert.Equal(BoosterType.None, board.boosterUI.boosterType);
     }
+
+    // Level 16 (same help at (4,3)): another booster picked (the hammer) takes no tap and leaves the overlay up;
+    // the helped one then fires there.
+    [Fact]
+    public void BoosterHelpRefusesAnotherBooster()
+    {
+        Board board = Game.Play(16);
+        Game.Run("click UI/Booster/BoosterSingle/Content/ButtonBooster", "tap 4 3", "wait 2");
+        Assert.Equal(5, GameDataManager.Instance.SingleBoosterCount);
+        Assert.True(board.newbieHelpUI.gameObject.activeSelf);
+        Assert.Contains("Bear c99: 2", Game.Run("show"));
+
+        Game.Run("click UI/Booster/BoosterSame/Content/ButtonBooster", "tap 4 3", "wait 3");
+        Assert.Equal(4, GameDataManager.Instance.SameBoosterCount);
+        Assert.False(board.newbieHelpUI.gameObject.activeSelf);
+        Assert.Contains("Bear c99: 0", Game.Run("show"));
+    }
 }

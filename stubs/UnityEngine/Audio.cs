@@ -17,11 +17,11 @@ namespace UnityEngine
         /// <summary>True after Play until Stop or Pause.</summary>
         public bool isPlaying => m_Playing;
 
-        /// <summary>Stand-in extra: the clip last given to PlayOneShot.</summary>
+        /// <summary>Stand-in extra: the clip last given to PlayOneShot, until Stop ends it.</summary>
         public AudioClip lastOneShot { get; private set; }
 
         public void Play() { m_Playing = true; }
-        public void Stop() { m_Playing = false; }
+        public void Stop() { m_Playing = false; lastOneShot = null; }
         public void Pause() { m_Playing = false; }
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
         public void PlayOneShot(AudioClip clip, float volumeScale) { lastOneShot = clip; }

@@ -638,7 +638,8 @@ public partial class Board : MonoBehaviour
         if (HelpRestricts())
         {
             // the booster tutorial: its booster picked, then its node
-            if (string.IsNullOrEmpty(LevelLoader.helpMagic) || !newbieHelpUI.clickedMagic || !IsNodeAt(node, LevelLoader.helpMagicPoint))
+            if (string.IsNullOrEmpty(LevelLoader.helpMagic) || !newbieHelpUI.clickedMagic || !IsNodeAt(node, LevelLoader.helpMagicPoint)
+                || boosterUI.boosterType != (LevelLoader.helpMagic == "hammer" ? BoosterType.SingleDestroy : LevelLoader.helpMagic == "bomb" ? BoosterType.BombDestroy : BoosterType.SameDestroy))
             {
                 return;
             }
