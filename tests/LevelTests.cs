@@ -74,6 +74,10 @@ public class LevelTests
         Assert.Equal((TargetType.Coconut, 4), (target.type, target.amount));
         Assert.Equal(3, loader.fromToDict.Count);
         Assert.Equal(new Vector2(4, 2), loader.fromToDict[new Vector2(2, 2)]);
+
+        // level_9.txt lists one pre-game item: magic_select = beforesame
+        loader.LoadLevel(9);
+        Assert.Equal(new[] { 2 }, loader.magicSelectList);
     }
 
     [Fact]

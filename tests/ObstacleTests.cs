@@ -194,5 +194,15 @@ public class ObstacleTests
         Assert.Equal(12, Target(TargetType.Footcloth));
         Assert.Equal(cloth + 2, Cells(n => n.footcloth != null));
         Assert.Same(rider, Game.ItemAt(1, 1));
+
+        // two threes in one pass, on the cloth (row 4) and under it (row 5): only the first spreads it
+        Game.Play(20);
+        Game.ItemAt(4, 3).ChangeColor(1);
+        Game.ItemAt(4, 4).ChangeColor(1);
+        Game.ItemAt(5, 3).ChangeColor(4);
+        cloth = Cells(n => n.footcloth != null);
+        Game.Run("swipe 4 2 down", "wait 0.3");
+        Assert.Equal(14, Target(TargetType.Footcloth));
+        Assert.Equal(cloth, Cells(n => n.footcloth != null));
     }
 }

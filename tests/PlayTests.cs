@@ -184,8 +184,10 @@ public class PlayTests
         string retry = Game.Run("wait 3", "click UI/UIBottom/Content/ButtonPause", "wait 1", "click " + Pause + "ButtonRetry", "wait 1", "show");
         Assert.Contains("scene: LevelSelect", retry);
         Assert.Contains("UIManager/UILevelInfo/Content/Text \"1\"", retry);
-        Game.Run("click UIManager/UILevelInfo/Content/ButtonPlay", "wait 1.5", "click UI/UIBottom/Content/ButtonPause", "wait 1",
-            "click " + Pause + "ButtonHome", "wait 1");
+        Game.Run("click UIManager/UILevelInfo/Content/ButtonPlay", "wait 1.5", "click UI/UIBottom/Content/ButtonPause", "wait 1");
+        // this pause panel was built with the sound off: its button still answers a press once
+        Assert.Single(UUIEventListener.Get(EngineLoop.FindByPath(Pause + "ButtonSoundOn")).OnPointDownEvent.GetInvocationList());
+        Game.Run("click " + Pause + "ButtonHome", "wait 1");
         string home = Game.Run("show");
         Assert.Contains("scene: LevelSelect", home);
         Assert.DoesNotContain("UILevelInfo", home);

@@ -66,6 +66,11 @@ public class SpecialTests
         var square = Items(it => Math.Abs(it.node.i - 7) <= 1 && Math.Abs(it.node.j - 1) <= 1);
         Game.Run("swipe 8 2 up", "wait 1");
         AssertGone(square);
+
+        // level 3: a bomb of the cookie target's colour counts for that target and the bomb target
+        Play(3);
+        Game.ItemAt(1, 3).ChangeType(ItemType.Cookie3BombBreaker);
+        Assert.Contains("level 3 targets: Cookie c3: 7, Bomb c99: 1", Game.Run("swipe 2 5 up", "wait 0.5", "show"));
     }
 
     // Level 5: a rainbow swapped with a colour clears that colour; one hit by a row breaker picks a colour itself.
@@ -81,7 +86,15 @@ public class SpecialTests
         Item rainbow = Game.ItemAt(1, 6);
         var row = Items(it => it.node.i == 1 && it.node.j != 2); // (1,2) is swapped out
         var byColour = Items(it => it.IsCookie()).GroupBy(it => it.color).ToList();
-        Game.Run("swipe 0 2 down", "wait 3");
+        Game.Run("swipe 0 2 down");
+        bool hit = false;
+        for (int n = 0; n < 40 && !hit; n++)
+        {
+            hit = board.dictEffectItem.Values.Any(effect => effect != null);
+            Game.Run("wait 0.05");
+        }
+        Assert.True(hit); // the hit effects are kept, to be let go before their items are destroyed
+        Game.Run("wait 3");
         AssertGone(row);
         Assert.True(rainbow == null);
         Assert.Contains(byColour, g => g.All(it => it == null));

@@ -104,6 +104,13 @@ public class TutorialTests
         Assert.DoesNotContain("UINewbieHelp", screen);
         Assert.Equal("Default", Layer(5, 3));
         Assert.Equal(BoosterType.None, board.boosterUI.boosterType);
+
+        // the same help on a level without a help image
+        Game.LevelInfo(7);
+        LevelLoader.Instance.helpImage = "";
+        Game.Run("click UIManager/UILevelInfo/Content/ButtonPlay", "wait 1.5", "click UI/Booster/BoosterSingle/Content/ButtonBooster", "tap 5 3", "wait 2");
+        Assert.Contains("level 7 targets: Stone: 4", Game.Run("show"));
+        Assert.False(UnityEngine.Object.FindObjectOfType<Board>().newbieHelpUI.gameObject.activeSelf);
     }
 
     // Level 16 (same help at (4,3)): another booster picked (the hammer) takes no tap and leaves the overlay up;

@@ -99,6 +99,7 @@ public partial class Board : MonoBehaviour
                 bool hasFootcloth = false;
                 foreach (var list in listlistMatchedRainbow)//大十字销毁
                 {
+                    hasFootcloth = false;
                     foreach (Item item in list)
                     {
                         if (item.node.footcloth != null)
@@ -159,6 +160,7 @@ public partial class Board : MonoBehaviour
                 hasFootcloth = false;
                 foreach (var list in listlistMatchedBomb)//炸弹销毁
                 {
+                    hasFootcloth = false;
                     foreach (Item item in list)
                     {
                         if (item.node.footcloth != null)
@@ -219,6 +221,7 @@ public partial class Board : MonoBehaviour
                 hasFootcloth = false;
                 foreach (var list in listlistMatchedColRow)//横纵向销毁
                 {
+                    hasFootcloth = false;
                     foreach (Item item in list)
                     {
                         if (item.node.footcloth != null)
@@ -287,6 +290,7 @@ public partial class Board : MonoBehaviour
                 hasFootcloth = false;
                 foreach (var list in listlistMatchedNormal)//普通三消
                 {
+                    hasFootcloth = false;
                     foreach (Item item in list)
                     {
                         if (item.node.footcloth != null)
@@ -455,6 +459,7 @@ public partial class Board : MonoBehaviour
 
                         yield return Yielders.GetWaitForSeconds(.5f);
                         winUI.Show();
+                        matchCount--;
                         yield break;
                     }
                     else
@@ -464,6 +469,7 @@ public partial class Board : MonoBehaviour
                         yield return Yielders.GetWaitForSeconds(.5f);
                         swapLock = false;
                         outofmoveUI.ShowNoMoreTime();
+                        matchCount--;
                         yield break;
                     }
                 }

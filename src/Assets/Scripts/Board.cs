@@ -120,6 +120,7 @@ public partial class Board : MonoBehaviour
         animBomb.transform.position = currentNode.item.node.transform.position;
 
         yield return Yielders.GetWaitForSeconds(0.85f);
+        Destroy(animBomb, 1);
 
         if (currentNode != null)
         {

@@ -89,7 +89,7 @@ public class Configure : MonoBehaviour
     public const string Oil1 = "Prefabs/Items/Oil1";
     public const string Oil2 = "Prefabs/Items/Oil2";
     public const string MovableOilPrefabPrefix = "Prefabs/Items/moveoil";
-    public const string Chocolate1 = "Textures/sumbol/chocolate1";
+    public const string Chocolate1 = "Textures/symbol/chocolate1";
     public const string Chocolate2 = "Textures/symbol/chocolate2";
     public const string Chocolate3 = "Prefabs/Items/chocolate_3";
     public const string Chocolate4 = "Prefabs/Items/chocolate_4";

@@ -47,7 +47,7 @@ public class EXButton : MonoBehaviour
 
     public void SetOffSprite()
     {
-        Awake();
+        m_Image = GetComponent<Image>();
         buttonOff = true;
         Sprite sprite = buttonOff ? OffSpriteSwap.PressedSprite : OnSpriteSwap.PressedSprite;
         if (sprite == null)

@@ -118,21 +118,24 @@ public class UINewbieHelp : MonoBehaviour
                 }
                 hightlightGoList[i].GetComponent<UIBoosterItem>().effect.gameObject.SetActive(false);
             }
-            helpImage.transform.position += new Vector3(0f, 2f, 0f);
+            if (helpImage != null)
+            {
+                helpImage.transform.position += new Vector3(0f, 2f, 0f);
 
-            Vector3 centerPos = helpImage.transform.position - new Vector3(0f, 2f, 0f);
-            SpriteRenderer[] is2 = helpImage.GetComponentsInChildren<SpriteRenderer>();
-            foreach (SpriteRenderer item in is2)
-            {
-                item.color = new Color(1, 1, 1, 0);
-                item.DOFade(1, .5f);
+                Vector3 centerPos = helpImage.transform.position - new Vector3(0f, 2f, 0f);
+                SpriteRenderer[] is2 = helpImage.GetComponentsInChildren<SpriteRenderer>();
+                foreach (SpriteRenderer item in is2)
+                {
+                    item.color = new Color(1, 1, 1, 0);
+                    item.DOFade(1, .5f);
+                }
+                Text[] ts = helpImage.GetComponentsInChildren<Text>();
+                foreach (var item in ts)
+                {
+                    item.DOFade(1, 0.5f);
+                }
+                helpImage.transform.DOMove(centerPos, .5f);
             }
-            Text[] ts = helpImage.GetComponentsInChildren<Text>();
-            foreach (var item in ts)
-            {
-                item.DOFade(1, 0.5f);
-            }
-            helpImage.transform.DOMove(centerPos, .5f);
         }
         else
         {
@@ -152,21 +155,24 @@ public class UINewbieHelp : MonoBehaviour
                 }
             }
             Vector3 centerPos = new Vector3(0, maxY, 0) + new Vector3(0, 5, 0);
-            helpImage.transform.position = new Vector3(0, maxY);
-            helpImage.transform.position += new Vector3(0f, 5f, 0f);
-            helpImage.transform.position = centerPos + new Vector3(0f, 2f, 0f);
-            SpriteRenderer[] is2 = helpImage.GetComponentsInChildren<SpriteRenderer>();
-            foreach (SpriteRenderer item in is2)
+            if (helpImage != null)
             {
-                item.color = new Color(1, 1, 1, 0);
-                item.DOFade(1, .5f);
+                helpImage.transform.position = new Vector3(0, maxY);
+                helpImage.transform.position += new Vector3(0f, 5f, 0f);
+                helpImage.transform.position = centerPos + new Vector3(0f, 2f, 0f);
+                SpriteRenderer[] is2 = helpImage.GetComponentsInChildren<SpriteRenderer>();
+                foreach (SpriteRenderer item in is2)
+                {
+                    item.color = new Color(1, 1, 1, 0);
+                    item.DOFade(1, .5f);
+                }
+                Text[] ts = helpImage.GetComponentsInChildren<Text>();
+                foreach (var item in ts)
+                {
+                    item.DOFade(1, 0.5f);
+                }
+                helpImage.transform.DOMove(centerPos, .5f);
             }
-            Text[] ts = helpImage.GetComponentsInChildren<Text>();
-            foreach (var item in ts)
-            {
-                item.DOFade(1, 0.5f);
-            }
-            helpImage.transform.DOMove(centerPos, .5f);
 
 
             if (!Util.IsNullOrEmpty(hightlightGoList))
@@ -264,17 +270,20 @@ public class UINewbieHelp : MonoBehaviour
     public void NextHelpStep()
     {
         clickedMagic = true;
-        SpriteRenderer[] is2 = helpImage.GetComponentsInChildren<SpriteRenderer>();
-        foreach (SpriteRenderer item in is2)
+        if (helpImage != null)
         {
-            item.DOFade(0, .3f);
+            SpriteRenderer[] is2 = helpImage.GetComponentsInChildren<SpriteRenderer>();
+            foreach (SpriteRenderer item in is2)
+            {
+                item.DOFade(0, .3f);
+            }
+            Text[] ts = helpImage.GetComponentsInChildren<Text>();
+            foreach (var item in ts)
+            {
+                item.DOFade(0, 0.3f);
+            }
+            Destroy(helpImage, .5f);
         }
-        Text[] ts = helpImage.GetComponentsInChildren<Text>();
-        foreach (var item in ts)
-        {
-            item.DOFade(0, 0.3f);
-        }
-        Destroy(helpImage, .5f);
         for (int i = 0; i < hightlightGoList.Count; i++)
         {
             Canvas[] canvases = hightlightGoList[i].GetComponentsInChildren<Canvas>();

@@ -118,7 +118,7 @@ public class AudioManager : MonoBehaviour
             dictAudioRuntimeDatas.Add ("Sound/sound_combo" + i,new AudioRuntimeData( ResMgr.GetInstance().LoadAssetSync("Sound/sound_combo" + i,typeof(AudioClip)) as AudioClip , "Sound/sound_combo" + i,Time.realtimeSinceStartup,listPriority,0f,1f,-1f));
         }
 			
-        dictAudioRuntimeDatas.Add ("Sound/sound_collect",new AudioRuntimeData( ResMgr.GetInstance().LoadAssetSync("Sound/sound_tool_line",typeof(AudioClip)) as AudioClip , "Sound/sound_tool_line",Time.realtimeSinceStartup,new List<string>(),0f,1f,-1f));
+        dictAudioRuntimeDatas.Add ("Sound/sound_collect",new AudioRuntimeData( ResMgr.GetInstance().LoadAssetSync("Sound/sound_collect",typeof(AudioClip)) as AudioClip , "Sound/sound_collect",Time.realtimeSinceStartup,new List<string>(),0f,1f,-1f));
         dictAudioRuntimeDatas.Add ("Sound/sound_create",new AudioRuntimeData( 
             ResMgr.GetInstance().LoadAssetSync("Sound/sound_create",typeof(AudioClip)) as AudioClip , 
             "Sound/sound_create" ,

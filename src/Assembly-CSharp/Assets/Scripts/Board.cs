@@ -533,25 +533,27 @@ public partial class Board : MonoBehaviour
                 default:
                     break;
             }
-        }
 
-        if (collectingItem != null)
-        {
-            collectingItem.GetComponent<SpriteRenderer>().sortingLayerName = "UI";
+            if (collectingItem != null)
+            {
+                collectingItem.GetComponent<SpriteRenderer>().sortingLayerName = "UI";
 
-            if (wantedTarget.amount > 0)
-            {
-                wantedTarget.amount--;
+                if (wantedTarget.amount > 0)
+                {
+                    wantedTarget.amount--;
+                }
+                StartCoroutine(CollectItemCoroutine(collectingItem, item, targetType, collected, wantedTarget));
             }
-            StartCoroutine(CollectItemCoroutine(collectingItem, item, targetType, collected, wantedTarget));
-        }
-        else if (collected)
-        {
-            if (wantedTarget.amount > 0)
+            else if (collected)
             {
-                wantedTarget.amount--;
+                if (wantedTarget.amount > 0)
+                {
+                    wantedTarget.amount--;
+                }
+                targetUI.UpdateTargetAmount();
             }
-            targetUI.UpdateTargetAmount();
+            collectingItem = null;
+            collected = false;
         }
     }
 

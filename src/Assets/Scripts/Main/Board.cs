@@ -35,10 +35,15 @@ public partial class Board : MonoBehaviour
                 Item upperItem = GetCanSwapUpperItem(monster);
                 if (upperItem != null)
                 {
-                    while (monster.swapping || upperItem.swapping)
+                    while (upperItem != null && (monster.swapping || upperItem.swapping))
                     {
                         yield return Yielders.GetWaitForSeconds(0.1f);
                         upperItem = GetCanSwapUpperItem(monster);
+                    }
+                    if (upperItem == null)
+                    {
+                        monster.prepareToMove = false;
+                        continue;
                     }
                     monster.goSprite.GetComponent<Animator>().SetTrigger("Jump");
                     monster.swapping = true;
@@ -453,7 +458,7 @@ public partial class Board : MonoBehaviour
 
             foreach (Item item in combine)
             {
-                if (newTypeItem.node != null)
+                if (newTypeItem != null && newTypeItem.node != null)
                 {
                     if (newTypeItem.node.RightNeighbor() != null && item.node.OrderOnBoard() == newTypeItem.node.RightNeighbor().OrderOnBoard())
                     {

@@ -247,7 +247,7 @@ public class LevelLoader : MonoBehaviour
         var toolValue = ConfigReader.ParseMatrixStringV2(toolStr);
         var jellyValue = ConfigReader.ParseMatrix(jellyStr);
         var oilValue = ConfigReader.ParseIntMatrix(oilStr, row, column);
-        var lockValue = ConfigReader.ParseIntMatrix(lockStr, 9, 9);
+        var lockValue = ConfigReader.ParseIntMatrix(lockStr, row, column);
         timebombValue = ConfigReader.ParseMatrixStringV2(timebombStr);
         timebommValueMatrix = ConfigReader.ParseMatrixStringV3(timebombStr, column);
         var factoryValue = ConfigReader.ParseMatrixString(factoryStr);
@@ -420,7 +420,7 @@ public class LevelLoader : MonoBehaviour
         {
             return;
         }
-        if (magicSelectStr.Contains(","))
+        if (magicSelectStr.Trim().Length > 0)
         {
             string[] split = magicSelectStr.Trim().Split(',');
             foreach (var item in split)

@@ -159,6 +159,7 @@ public partial class Board : MonoBehaviour
 			                    item.transform.position);
 			            hitEffect.transform.position = item.transform.position;
 			            hitEffect.transform.SetParent(item.transform);
+			            dictEffectItem[item] = hitEffect;
 			            Destroy(flyTrail, 2.0f);
 
 			            if (n != null && footclothSpread)
@@ -268,11 +269,11 @@ public partial class Board : MonoBehaviour
 
 
         bool footclothSpread = false;
-        if (swapItem.node.footcloth != null || rainbow.node.footcloth != null)
+        if ((swapItem != null && swapItem.node.footcloth != null) || rainbow.node.footcloth != null)
         {
         	footclothSpread = true;
         }
-        if (swapItem.IsCookie() || swapItem.IsBreaker() || swapItem.IsRainbowBreaker() || swapItem.IsEgg())
+        if (swapItem == null || swapItem.IsCookie() || swapItem.IsBreaker() || swapItem.IsRainbowBreaker() || swapItem.IsEgg())
         {
         	foreach (Node n in nodes)
             {

@@ -210,8 +210,8 @@ public partial class Board : MonoBehaviour
         }
         if (lastState == GameState.GameFailed && state == GameState.WaitUserSwap)
         {
-            // moves or time bought: the failure left matchCount off balance (the time-up tail keeps its count,
-            // OnLevelFailed, called from MissionResultCheck outside a tail, takes one)
+            // moves or time bought: an out-of-moves failure left matchCount off balance (OnLevelFailed, called
+            // from MissionResultCheck outside a tail, takes one)
             matchCount = 0;
         }
         lastState = state;

@@ -508,9 +508,9 @@ public partial class Board : MonoBehaviour
         float effectRaidus = 0;
         float speed = 4.5f;
         inBreakerEffect = true;
-        var requiredRedius = 5 + (startPos - GetNode(4, 4).WorldPosition()).magnitude * 1.5f;
+        var requiredRedius = 5 + (startPos - transform.TransformPoint(NodeLocalPosition(4, 4))).magnitude * 1.5f;
         Debug.Log("Redius: " + requiredRedius);
-        Debug.Log("StartPos: " + (startPos - GetNode(5, 5).WorldPosition()).magnitude);
+        Debug.Log("StartPos: " + (startPos - transform.TransformPoint(NodeLocalPosition(5, 5))).magnitude);
         while (effectRaidus < requiredRedius)
         {
             effectRaidus += speed * Time.deltaTime;
@@ -571,7 +571,7 @@ public partial class Board : MonoBehaviour
 
     IEnumerator OnLevelComplete()
     {
-        if (MoveLeft >= 0 || nodes.Find(a => a != null && a.CanStoreItem() && a.item != null && (a.item.IsBreaker() || a.item.IsCookieRainbow())))
+        if (MoveLeft > 0 || nodes.Find(a => a != null && a.CanStoreItem() && a.item != null && (a.item.IsBreaker() || a.item.IsCookieRainbow())))
         {
             stopTimer = true;
             state = GameState.BonusTime;

@@ -59,6 +59,7 @@ public class UILevelItem2 : MonoBehaviour {
 			if (imageLevelOpen != null) {
 				imageLevelOpen.gameObject.SetActive (true);
 			}
+			GetComponent<EXButton>().Interactable = true;
 
 			isLock = false;
 		}
