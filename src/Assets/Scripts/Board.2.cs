@@ -157,7 +157,6 @@ public partial class Board : MonoBehaviour
 
                 }
 
-                hasFootcloth = false;
                 foreach (var list in listlistMatchedBomb)//炸弹销毁
                 {
                     hasFootcloth = false;
@@ -218,7 +217,6 @@ public partial class Board : MonoBehaviour
                     }
                 }
 
-                hasFootcloth = false;
                 foreach (var list in listlistMatchedColRow)//横纵向销毁
                 {
                     hasFootcloth = false;
@@ -287,7 +285,6 @@ public partial class Board : MonoBehaviour
                     }
                 }
 
-                hasFootcloth = false;
                 foreach (var list in listlistMatchedNormal)//普通三消
                 {
                     hasFootcloth = false;
